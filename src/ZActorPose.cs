@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+
+public class poseDb{
+	public String posename;
+	public int numberofnode;
+	/// <summary>
+	/// Total count of time steps for the motion.
+	/// </summary>
+	public int numberofframe;		//モーションの時間　Timeの総数
+	/// <summary>
+	/// Time left, in seconds.
+	/// </summary>
+	public float frametime;			//のこされた時間　秒
+
+	/// <summary>
+	/// This data is used when the count is zero.
+	/// </summary>
+	public ManData posedatamem;		//ゼロのときは、この情報
+	//posedata,movecoeffの最後が、最終形態
+	public ManData posedata;
+	public moveCoeff[] movecoeff;
+
+	public int[] flag;
+
+	public int[] frx;
+	public int[] fry;
+	public int[] frz;
+	public int[] fmx;
+	public int[] fmy;
+	public int[] fmz;
+
+	public bool[] frelative;
+
+}
+
+
+public class sequenceposeDb{
+	public string sequenceposename;
+	public int numberofdata;
+
+	public int[] poseid;
+	public float[] speed;
+	public string[] type;
+}

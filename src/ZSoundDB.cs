@@ -1,0 +1,103 @@
+using UnityEngine;
+
+/// <summary>
+/// Registry of sounds in 50 fixed slots, each on its own GameObject.
+/// </summary>
+public class ZSoundDB : MonoBehaviour {
+
+	string[] cname;
+	ZSound[] xsound;
+	GameObject[] gameobject;
+	public int num;
+
+	void Awake() {
+		cname = new string[50];
+		xsound = new ZSound[50];
+		gameobject = new GameObject[50];
+	}
+
+	void Start () {
+		num = 0;
+	}
+
+	public void DeleteAll() {
+		for(int i=0; i<num; i++) {
+			Destroy(gameobject[i]);
+		}
+	}
+
+	public void reset() {
+		// Count is cleared only in reset, since DeleteAll leaves it.
+		DeleteAll();
+		num = 0;
+	}
+	
+	public ZSound GetSoundByName(string namein) {
+		for(int i =0; i<num; i++) {
+			if(cname[i] == namein) {
+				return xsound[i];
+			}
+		}
+		return null;
+	}
+	public GameObject GetGameobjectByName(string namein) {
+		for(int i =0; i<num; i++) {
+			if(cname[i] == namein) {
+				return gameobject[i];
+			}
+		}
+		return null;
+	}
+
+	int GetIdByName(string namein) {
+		for(int i =0; i<num; i++) {
+			if(cname[i] == namein) {
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	public ZSound getSoundById(int id) {
+		return xsound[id];
+	}
+
+
+	// name is object name, using find use that when needed.
+	public void AddSound(string namein, string filename) {
+		int pp = GetIdByName(namein);
+		if(pp == -1) {
+			// A new name takes the next slot; a repeated name reuses its slot but adds another
+			// AudioSource and ZSound to it.
+			gameobject[num] = new GameObject(namein);
+			pp = num++;
+		}
+		cname[pp] = namein;
+		gameobject[pp].AddComponent<AudioSource>();
+		xsound[pp] = gameobject[pp].AddComponent<ZSound>();
+
+		string resolvedpath = "";
+		string pathOrResource = "";
+		string fname = ZUtil.FileCheck(filename, ref resolvedpath, ref pathOrResource);
+		if(pathOrResource == "Resource") {
+			AudioClip audiocilip = Resources.Load<AudioClip>(fname);
+			if(audiocilip == null) {
+				return;
+			} else {
+				gameobject[pp].GetComponent<AudioSource>().clip = audiocilip;
+			}
+		} else {
+		 	WWW www = new WWW (fname);
+
+			float elapsedTime = Time.realtimeSinceStartup;
+			// Busy-waits up to 5 s; on timeout or error the sound stays registered with no clip.
+			while (!www.isDone) {
+				if( Time.realtimeSinceStartup - elapsedTime > 5.0f ) return;
+			}
+
+			if( !string.IsNullOrEmpty (www.error) ) return;
+			gameobject[pp].GetComponent<AudioSource>().clip = www.GetAudioClip();
+			www.Dispose();
+		}
+	}
+}
