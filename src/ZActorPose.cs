@@ -43,3 +43,9 @@ public class sequenceposeDb{
 	public float[] speed;
 	public string[] type;
 }
+
+/// <summary>
+/// The component that holds one actor's poses and sequences of poses.
+/// </summary>
+public class ZActorPose : MonoBehaviour {
+}

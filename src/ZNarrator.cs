@@ -19,6 +19,7 @@ public class ZNarrator : MonoBehaviour {
 		voicetype = "en";
 		voiceadjlevel = 1.0f;
 		voiceadjlpf = 0.8f;
+		GetComponent<ZTts>().initialize();
 	}
 
 	public void reset(){

@@ -168,6 +168,7 @@ public class ZTvmlengine : MonoBehaviour
         cameradb.initialize();
         propdb.initialize();
         lightdb.initialize();
+        narratordb.initialize();
         Tdrawingdb.initialize();
         drawing.initialize();
         reset();
