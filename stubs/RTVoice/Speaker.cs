@@ -54,28 +54,30 @@ namespace Crosstales.RTVoice
             remove { voicesReady -= value; }
         }
 
-        /// <summary>espeak-ng's voices, read once; none where espeak-ng is missing.</summary>
+        /// <summary>espeak-ng's voices in its order of priority, read once, each also with its
+        /// female variant (+f3); none where espeak-ng is missing.</summary>
         public static List<Voice> Voices
         {
             get
             {
                 if (voices != null) return voices;
-                voices = new List<Voice>();
-                string list = Run("--voices", out byte[] _);
-                foreach (string line in list.Split('\n').Skip(1))
+                var listed = new List<KeyValuePair<int, Voice>>();
+                foreach (string line in Run("--voices", out byte[] _).Split('\n').Skip(1))
                 {
                     string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                     if (w.Length < 4) continue;
                     string[] ag = w[2].Split('/');
-                    voices.Add(new Voice
+                    listed.Add(new KeyValuePair<int, Voice>(int.Parse(w[0]), new Voice
                     {
                         Identifier = w[1],
                         Name = w[3],
                         Culture = CultureOf(w[1]),
                         Age = ag[0] == "--" ? "" : ag[0],
                         Gender = ag.Length > 1 && ag[1] == "F" ? Gender.FEMALE : ag.Length > 1 && ag[1] == "M" ? Gender.MALE : Gender.UNKNOWN,
-                    });
+                    }));
                 }
+                voices = listed.OrderBy(p => p.Key).Select(p => p.Value).ToList();
+                voices.AddRange(voices.Select(v => new Voice { Identifier = v.Identifier + "+f3", Name = v.Name + "_female", Culture = v.Culture, Age = v.Age, Gender = Gender.FEMALE }).ToList());
                 return voices;
             }
         }
