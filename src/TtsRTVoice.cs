@@ -18,6 +18,7 @@ public class TtsRTVoice : MonoBehaviour
 
 	bool statusSpeak;
 	bool preisTalking;
+	bool paused;
 
 	List<Crosstales.RTVoice.Model.Voice> ttsvoice;
 	int numvoice;
@@ -258,6 +259,7 @@ public class TtsRTVoice : MonoBehaviour
 		string ruid = Crosstales.RTVoice.Speaker.Speak(text, Source01, voice, true, prate, currpitch, currvolume, "", true);
 
 		statusSpeak = true;
+		paused = false;
 		StartCoroutine(getWavData(ruid));
 	}
 
@@ -291,7 +293,7 @@ public class TtsRTVoice : MonoBehaviour
 	public void Speak_()
 	{
 		if (!ttsIsReady) return;
-		if (Source01 == null) return;
+		if (Source01 == null || paused) return;
 		calcLipsync();
 		if (!Source01.isPlaying && preisTalking)
 		{
@@ -302,10 +304,28 @@ public class TtsRTVoice : MonoBehaviour
 		preisTalking = Source01.isPlaying;
 	}
 
+	/// <summary>
+	/// Holds the voice where it is; Speak_ leaves a paused voice alone until Resume.
+	/// </summary>
+	public void Pause()
+	{
+		if (Source01 == null || !Source01.isPlaying) return;
+		Source01.Pause();
+		paused = true;
+	}
+
+	public void Resume()
+	{
+		if (!paused) return;
+		paused = false;
+		Source01.UnPause();
+	}
+
 	public void Stop()
 	{
 		if (!ttsIsReady) return;
 		Crosstales.RTVoice.Speaker.Silence();
+		paused = false;
 		if (Source01 != null)
 		{
 			Source01.Stop();

@@ -45,7 +45,19 @@ public class sequenceposeDb{
 }
 
 /// <summary>
-/// The component that holds one actor's poses and sequences of poses.
+/// The component that holds one actor's poses and sequences of poses, found by name.
 /// </summary>
 public class ZActorPose : MonoBehaviour {
+	public System.Collections.Generic.List<poseDb> posedb = new System.Collections.Generic.List<poseDb>();
+	public System.Collections.Generic.List<sequenceposeDb> sequenceposedb = new System.Collections.Generic.List<sequenceposeDb>();
+
+	/// <summary>The pose's index, or -1.</summary>
+	public int GetPoseID(string name){
+		return posedb.FindIndex(p => p.posename == name);
+	}
+
+	/// <summary>The sequence's index, or -1.</summary>
+	public int GetSequenceposeID(string name){
+		return sequenceposedb.FindIndex(s => s.sequenceposename == name);
+	}
 }

@@ -59,6 +59,18 @@ public class ZTts : MonoBehaviour
 		}
 	}
 
+	public void Pause() {
+		if(voicetype != 1) {
+			ttsrtvoice.Pause();
+		}
+	}
+
+	public void Resume() {
+		if(voicetype != 1) {
+			ttsrtvoice.Resume();
+		}
+	}
+
 	public void Stop() {
 		if(voicetype != 1) {
 			ttsrtvoice.Stop();

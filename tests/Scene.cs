@@ -8,9 +8,16 @@ using Xunit;
 /// <summary>Builds the scene as the player does, on a cleared stand-in.</summary>
 static class Scene
 {
-    public static ZTvmlengine Build()
+    /// <summary>The scene of the player; with actor names, placeholder models tagged tvmlactor stand in it too.</summary>
+    public static ZTvmlengine Build(params string[] actors)
     {
         Engine.Reset();
+        foreach (string name in actors)
+        {
+            GameObject actor = Object.Instantiate(Resources.Load<GameObject>("placeholder"));
+            actor.name = name;
+            actor.tag = "tvmlactor";
+        }
         new GameObject("narrator").tag = "tvmlnarrator";
         var light = new GameObject("light") { tag = "tvmllight" };
         light.AddComponent<Light>().type = LightType.Directional;
@@ -19,6 +26,23 @@ static class Scene
         engine.AddComponent<vizclass>();
         Engine.RunFrame();
         return teg;
+    }
+
+    public static void Near(Vector3 expected, Vector3 actual, float within = 1e-4f)
+    {
+        Assert.True((expected - actual).magnitude <= within, "expected " + expected.ToString() + ", got " + actual.ToString());
+    }
+
+    public static Transform Bone(string actor, string bone)
+    {
+        return Find(GameObject.Find(actor).transform, bone);
+    }
+
+    static Transform Find(Transform t, string name)
+    {
+        if (t.name == name) return t;
+        foreach (Transform c in t) { Transform f = Find(c, name); if (f != null) return f; }
+        return null;
     }
 
     /// <summary>The subtitle text, or null while the subtitle canvas is hidden.</summary>
