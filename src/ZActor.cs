@@ -564,7 +564,7 @@ public class ZActor : MonoBehaviour
     public void Turn(float d, float speed, string type, string mode)
     {
         float h0 = heading;
-        float dh = mode == "relative" ? d : Mathf.DeltaAngle(h0, d);
+        float dh = Mathf.DeltaAngle(0, mode == "relative" ? d : d - h0);
         Run(Part.turn, Over(speed, "", f => heading = h0 + dh * f));
     }
 

@@ -616,6 +616,8 @@ public class ZTvmlengine : MonoBehaviour
                 busy |= actor.IsSequencepose();
             if (actor.manmove.mocap.wait)
                 busy |= actor.IsMocap();
+            if (actor.manmove.tumble.wait)
+                busy |= actor.IsTumble();
         }
 
         for (int i = 0; i < narratordb.num; i++)
@@ -1146,8 +1148,6 @@ public class ZTvmlengine : MonoBehaviour
                 float rx = getParameter(doit, "rx").fval;
                 float rz = getParameter(doit, "rz").fval;
                 float speed = getParameter(doit, "speed").fval;
-                // Tumble sets its own wait flag, but waiting() never checks it, so a tumble never
-                // holds the script.
                 actor.manmove.tumble.wait = doit.wait;
                 actor.Tumble(rx, rz, speed);
                 return;
