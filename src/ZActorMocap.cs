@@ -457,7 +457,7 @@ public class ZActorMocap : MonoBehaviour {
 			k = kkk - 1;
 
 			mdat.node [0].mx = db.m_pData [k].node[0].mx - ox;
-			mdat.node [0].my = db.m_pData [k].node[0].my;
+			mdat.node [0].my = db.m_pData [k].node[0].my - (ydiff ? oy : 0);
 			mdat.node [0].mz = db.m_pData [k].node[0].mz - oz;
 			mdat.node [0].rx = db.m_pData [k].node[0].rx;
 			mdat.node [0].ry = db.m_pData [k].node[0].ry;
