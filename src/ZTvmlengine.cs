@@ -1585,9 +1585,9 @@ public class ZTvmlengine : MonoBehaviour
                 float spotangle = getParameter(doit, "spotangle").fval;
                 float range = getParameter(doit, "range").fval;
                 string shadow = getParameter(doit, "shadow").cval;
-                // Note that Spot takes range before spotangle, the opposite of the order the
-                // values are read in.
-                light.Spot(r, g, b, x, y, z, vx, vy, vz, intensity, range, spotangle, shadow);
+                // Note that Spot takes the direction before the position, and range before
+                // spotangle, the opposite of the order the values are read in.
+                light.Spot(r, g, b, vx, vy, vz, x, y, z, intensity, range, spotangle, shadow);
                 return;
             }
         }
