@@ -1479,6 +1479,14 @@ public class ZTvmlengine : MonoBehaviour
                 return;
             }
 
+            if (doit.commandname == "wait_move")
+            {
+                if (prop == null)
+                    return;
+                prop.propmove.move.wait = true;
+                return;
+            }
+
             if (doit.commandname == "visible")
             {
                 if (prop == null)

@@ -11,7 +11,14 @@ static class Scene
     /// <summary>The scene of the player; with actor names, placeholder models tagged tvmlactor stand in it too.</summary>
     public static ZTvmlengine Build(params string[] actors)
     {
+        return Build(null, actors);
+    }
+
+    /// <summary>The same, with objects of the test's own made first by before.</summary>
+    public static ZTvmlengine Build(System.Action before, params string[] actors)
+    {
         Engine.Reset();
+        before?.Invoke();
         foreach (string name in actors)
         {
             GameObject actor = Object.Instantiate(Resources.Load<GameObject>("placeholder"));
