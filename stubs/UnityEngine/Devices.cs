@@ -316,8 +316,11 @@ namespace UnityEngine
         public TextAnchor anchor = TextAnchor.UpperLeft;
         public TextAlignment alignment = TextAlignment.Left;
         public Font font;
-        public Material material = new Material(Shader.Find("GUI/Text Shader"));
-        public Color color = Color.white;
+        Material mat = new Material(Shader.Find("GUI/Text Shader"));
+        /// <summary>Set to null, the default text material comes back.</summary>
+        public Material material { get { return mat; } set { mat = value ?? new Material(Shader.Find("GUI/Text Shader")); } }
+        /// <summary>The text's colour, kept in its material.</summary>
+        public Color color { get { return mat.color; } set { mat.color = value; } }
         public Vector2 pixelOffset;
         public bool richText = true;
         public float lineSpacing = 1;
