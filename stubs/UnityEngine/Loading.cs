@@ -169,7 +169,12 @@ namespace UnityEngine
 
         public string text { get { return error == null ? Loader.Text(bytes) : ""; } }
         public Texture2D texture { get { return error == null ? Texture2D.Decode(bytes) : null; } }
-        public AudioClip GetAudioClip() { return error == null ? AudioClip.FromWav(bytes) : null; }
+        public AudioClip GetAudioClip()
+        {
+            AudioClip clip = error == null ? AudioClip.FromWav(bytes) : null;
+            if (clip != null) clip.name = Path.GetFileNameWithoutExtension(url);
+            return clip;
+        }
         public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
         public MovieTexture GetMovieTexture() { return error == null ? new MovieTexture(localPath ?? url, bytes) : null; }
