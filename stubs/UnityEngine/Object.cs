@@ -20,7 +20,7 @@ namespace UnityEngine
     public class Object
     {
         static int nextId = 1;
-        readonly int id = nextId++;
+        int id = nextId++;
         internal bool destroyed;
         public virtual string name { get; set; } = "";
         public HideFlags hideFlags;
@@ -75,7 +75,7 @@ namespace UnityEngine
                 return g.components[index];
             }
             Object copy = (Object)original.MemberwiseClone();
-            typeof(Object).GetField("id", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(copy, nextId++);
+            copy.id = nextId++;
             copy.name = original.name + "(Clone)";
             return copy;
         }
