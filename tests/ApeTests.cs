@@ -80,7 +80,7 @@ public class ApeTests
             ZTvmlengine teg = Scene.Build();
             teg.playScript(script);
             Engine.Run(1.5f);
-            Assert.Contains("drawing supercard", Report.Screen());
+            Assert.Contains("drawing supercard (x 96, y 54, w 1728, h 216)", Report.Screen());
             Assert.Contains("\"ADADA Blog\"", Report.Screen());
 
             script = APE.Convert("<apescript sec=\"japanese2019\"><url>" + server.Url + "/nihongo</url></apescript>", false);
