@@ -48,18 +48,9 @@ namespace UnityEngine
         public int samples { get { return data.Length / Math.Max(1, channels); } }
         public float length { get { return (float)samples / frequency; } }
 
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip { name = name, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
-        }
         public bool GetData(float[] buffer, int offsetSamples)
         {
             Array.Copy(data, offsetSamples * channels, buffer, 0, Math.Min(buffer.Length, data.Length - offsetSamples * channels));
-            return true;
-        }
-        public bool SetData(float[] buffer, int offsetSamples)
-        {
-            Array.Copy(buffer, 0, data, offsetSamples * channels, Math.Min(buffer.Length, data.Length - offsetSamples * channels));
             return true;
         }
 
@@ -109,7 +100,6 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public float time;
         bool playing, paused;
         public bool isPlaying { get { return playing && !paused; } }
@@ -128,15 +118,11 @@ namespace UnityEngine
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
     }
 
     /// <summary>Real pixels, rows from the bottom up as the engine keeps them.</summary>
@@ -156,17 +142,9 @@ namespace UnityEngine
             pixels = format == TextureFormat.RGB24 ? colors.Select(c => new Color(c.r, c.g, c.b, 1)).ToArray() : (Color[])colors.Clone();
         }
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Compress(bool highQuality) { }
-        public bool LoadImage(byte[] data)
-        {
-            Texture2D t = Decode(data);
-            if (t == null) return false;
-            width = t.width; height = t.height; pixels = t.pixels;
-            return true;
-        }
 
         internal static Texture2D Decode(byte[] data)
         {
@@ -230,7 +208,6 @@ namespace UnityEngine
     {
         Vector3[] verts = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
-        public int[] triangles = new int[0];
         public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
         public Bounds bounds { get; private set; }
         public void RecalculateBounds()
@@ -252,7 +229,6 @@ namespace UnityEngine
     {
         Mesh m;
         public Mesh mesh { get { return m; } set { m = value; } }
-        public Mesh sharedMesh { get { return m; } set { m = value; } }
     }
 
     public class Renderer : Component
@@ -260,9 +236,7 @@ namespace UnityEngine
         public bool enabled = true;
         Material mat;
         public Material material { get { return mat ?? (mat = new Material(Shader.Find("Standard"))); } set { mat = value; } }
-        public Material sharedMaterial { get { return material; } set { mat = value; } }
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        public bool receiveShadows = true;
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
@@ -271,7 +245,6 @@ namespace UnityEngine
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum TextAlignment { Left, Center, Right }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     /// <summary>Plain text measure shared by GUIText and UI.Text: a character is half the font size
     /// wide, a line 1.15 font sizes high; font size 0 means the default 16.</summary>
@@ -322,9 +295,6 @@ namespace UnityEngine
         /// <summary>The text's colour, kept in its material.</summary>
         public Color color { get { return mat.color; } set { mat.color = value; } }
         public Vector2 pixelOffset;
-        public bool richText = true;
-        public float lineSpacing = 1;
-        public FontStyle fontStyle;
         /// <summary>Measured from the text's lines and font size, placed by the anchor.</summary>
         public Rect GetScreenRect()
         {

@@ -57,7 +57,7 @@ namespace UnityEngine
         {
             var list = new List<MonoBehaviour>();
             foreach (GameObject g in GameObject.scene.ToList())
-                if (!g.destroyed && g.activeInHierarchy)
+                if (!g.destroyed)
                     foreach (Component c in g.components.ToList())
                         if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) list.Add(mb);
             return list;
@@ -79,7 +79,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in live)
                 if (!mb.started && mb.enabled && !mb.destroyed) { mb.started = true; mb.Call("Start"); }
             foreach (MonoBehaviour mb in live)
-                if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) mb.Call("Update");
+                if (mb.enabled && !mb.destroyed) mb.Call("Update");
             ResumeCoroutines(false);
             foreach (MonoBehaviour mb in Live())
                 if (mb.enabled && mb.started) mb.Call("LateUpdate");
@@ -105,7 +105,7 @@ namespace UnityEngine
             foreach (GameObject g in GameObject.scene.ToList())
                 foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
                 {
-                    if (mb.destroyed || !g.activeInHierarchy) continue;
+                    if (mb.destroyed) continue;
                     foreach (Coroutine co in mb.coroutines.ToList())
                         if (!co.done && Ready(co, endOfFrame)) Step(co);
                 }
@@ -158,12 +158,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return 1f / 60f; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; internal set; }
         public static float time { get; internal set; }
         public static float fixedTime { get { return time; } }
-        public static float unscaledTime { get { return time; } }
         public static float realtimeSinceStartup { get { return time; } }
     }
 
@@ -254,8 +251,6 @@ namespace UnityEngine
             Engine.Log.Add(s);
             Console.WriteLine(s);
         }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Log(message); }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

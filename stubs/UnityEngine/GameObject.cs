@@ -14,7 +14,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
         internal bool inScene;
-        bool activeSelfValue = true;
         public Transform transform { get; private set; }
         public string tag = "Untagged";
         public int layer;
@@ -36,9 +35,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get { return this; } }
-        public bool activeSelf { get { return activeSelfValue; } }
-        public bool activeInHierarchy { get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        public void SetActive(bool value) { activeSelfValue = value; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type t)
@@ -72,7 +68,7 @@ namespace UnityEngine
         {
             var list = new List<T>();
             foreach (GameObject g in transform.Tree())
-                if (includeInactive || g.activeInHierarchy) list.AddRange(g.components.OfType<T>());
+                list.AddRange(g.components.OfType<T>());
             return list.ToArray();
         }
         public T GetComponentInParent<T>()
@@ -88,12 +84,12 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            return scene.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
+            return scene.FirstOrDefault(g => !g.destroyed && g.name == name);
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return scene.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
+            return scene.Where(g => !g.destroyed && g.tag == tag).ToArray();
         }
 
         /// <summary>The engine's primitives; the plane is 10 units square, 11x11 vertices, facing up.</summary>
@@ -149,7 +145,6 @@ namespace UnityEngine
         static GameObject CloneNode(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
             var g = new GameObject(src.name, true, src.transform is RectTransform) { tag = src.tag, layer = src.layer, hideFlags = src.hideFlags };
-            g.activeSelfValue = src.activeSelfValue;
             g.transform.CopyFrom(src.transform);
             if (parent != null) { g.transform.parentT = parent; parent.children.Add(g.transform); }
             map[src] = g;
@@ -215,8 +210,6 @@ namespace UnityEngine
                 foreach (GameObject g in c.Tree()) yield return g;
         }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -267,9 +260,6 @@ namespace UnityEngine
             Vector3 q = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : q.x / s.x, s.y == 0 ? 0 : q.y / s.y, s.z == 0 ? 0 : q.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public void Translate(Vector3 d) { position += rotation * d; }
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void LookAt(Vector3 target) { Vector3 d = target - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }

@@ -25,7 +25,6 @@ namespace UnityEngine
         public virtual string name { get; set; } = "";
         public HideFlags hideFlags;
 
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
         public override int GetHashCode() { return id; }
@@ -127,7 +126,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && go != null && go.inScene && mb.awoken) mb.Call(value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }

@@ -20,14 +20,14 @@ namespace UnityEngine
         static bool Visible(GameObject g)
         {
             Renderer[] rs = g.GetComponentsInChildren<Renderer>();
-            return g.activeInHierarchy && (rs.Length == 0 || rs.Any(r => r.enabled));
+            return rs.Length == 0 || rs.Any(r => r.enabled);
         }
 
         static void Tree(StringBuilder sb, Transform t, string indent)
         {
             Renderer r = t.gameObject.GetComponent<Renderer>();
             sb.Append(indent).Append(t.name).Append(" local ").Append(V(t.localPosition)).Append(" rot ").Append(V(t.localEulerAngles));
-            if (r != null) sb.Append(r.enabled && t.gameObject.activeInHierarchy ? " shown" : " hidden");
+            if (r != null) sb.Append(r.enabled ? " shown" : " hidden");
             sb.Append('\n');
             foreach (Transform c in t) Tree(sb, c, indent + "  ");
         }
@@ -36,7 +36,7 @@ namespace UnityEngine
         public static string Screen()
         {
             var sb = new StringBuilder();
-            var all = GameObject.scene.Where(g => !g.destroyed && g.activeInHierarchy).ToList();
+            var all = GameObject.scene.Where(g => !g.destroyed).ToList();
             sb.Append("time ").Append(F(Time.time)).Append(" s, screen ").Append(UnityEngine.Screen.width).Append('x').Append(UnityEngine.Screen.height)
               .Append(UnityEngine.Screen.fullScreen ? " full screen" : " window").Append('\n');
             foreach (Camera c in all.SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled))

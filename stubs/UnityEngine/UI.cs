@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public int sortingOrder;
     }
 }
 
@@ -33,11 +32,5 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public Sprite sprite;
     }
-}
-
-namespace UnityEngine
-{
-    public class Sprite : Object { }
 }
