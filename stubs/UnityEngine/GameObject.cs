@@ -14,16 +14,12 @@ namespace UnityEngine
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
         internal bool inScene;
-        public Transform transform { get; private set; }
+        public Transform transform { get; }
         public string tag = "Untagged";
         public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] types) : this(name, true)
-        {
-            foreach (Type t in types) AddComponent(t);
-        }
         internal GameObject(string name, bool live, bool rect = false)
         {
             this.name = name;
@@ -39,24 +35,11 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type t)
         {
-            if (t == typeof(RectTransform))
-            {
-                if (!(transform is RectTransform)) ReplaceTransform(new RectTransform());
-                return transform;
-            }
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = this;
             components.Add(c);
             if (inScene && c is MonoBehaviour mb) Engine.Awaken(mb);
             return c;
-        }
-        internal void ReplaceTransform(Transform t)
-        {
-            Transform old = transform;
-            t.go = this;
-            t.CopyFrom(old);
-            components[components.IndexOf(old)] = t;
-            transform = t;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -194,13 +177,6 @@ namespace UnityEngine
             localPosition = t.localPosition;
             localRotation = t.localRotation;
             localScale = t.localScale;
-            if (t.parentT != null && parentT == null && go != null && t.go == go)
-            {
-                parentT = t.parentT;
-                int i = parentT.children.IndexOf(t);
-                parentT.children[i] = this;
-                foreach (Transform c in t.children) { children.Add(c); c.parentT = this; }
-            }
         }
         internal IEnumerable<Transform> Children() { return children.ToList(); }
         internal IEnumerable<GameObject> Tree()

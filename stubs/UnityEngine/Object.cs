@@ -181,6 +181,5 @@ namespace UnityEngine
             foreach (Coroutine co in coroutines.Where(c => c.root == routine).ToList()) StopCoroutine(co);
         }
         public void StopAllCoroutines() { foreach (Coroutine co in coroutines.ToList()) StopCoroutine(co); }
-        public static void print(object message) { Debug.Log(message); }
     }
 }
