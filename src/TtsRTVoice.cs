@@ -212,8 +212,8 @@ public class TtsRTVoice : MonoBehaviour
 		int curlev=0;
 		int ln = ttsvoice.Count;
 		// Scores each voice: exact name 100, culture 10, gender, age and a name substring of more
-		// than three characters 1 each. Scanning from the end with a strict comparison means ties
-		// go to the lowest index, and if nothing scores, voice 0 is used.
+		// than three characters 1 each. Scanning from the end with a non-strict comparison means
+		// ties go to the lowest index, and if nothing scores, voice 0 is used.
 		for (int i = ln - 1; i >= 0; i--)
 		{
 			int j = 0;
@@ -227,7 +227,7 @@ public class TtsRTVoice : MonoBehaviour
 			{
 				if (ttsvoice[i].Name.IndexOf(idnm) != -1) j += 1;
 			}
-			if (lev < j)
+			if (lev <= j)
 			{
 				lev = j;
 				curlev = i;
@@ -255,6 +255,7 @@ public class TtsRTVoice : MonoBehaviour
 		}else{
 			prate = speed;
 		}
+		prate *= ZTvmlengine.adjtalkspeed;
 		Source01.pitch = 1.0f;
 		string ruid = Crosstales.RTVoice.Speaker.Speak(text, Source01, voice, true, prate, currpitch, currvolume, "", true);
 

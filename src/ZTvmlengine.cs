@@ -27,7 +27,7 @@ public class ZTvmlengine : MonoBehaviour
     public static TDrawingDB Tdrawingdb;
     public static ZActorMocap mocapdb;
     private bool flagstepforward;
-    private float adjtalkspeed;
+    public static float adjtalkspeed = 1f;
     private bool captiononoff;
 
     void Awake()
@@ -259,6 +259,7 @@ public class ZTvmlengine : MonoBehaviour
         }
 
         tvmlscript = text.Split('\n');
+        TError.SetTVMLData(tvmlscript);
         flagplay = true;
         flagwait = false;
         flagpause = false;
@@ -284,6 +285,7 @@ public class ZTvmlengine : MonoBehaviour
         }
 
         tvmlscript = text.Split('\n');
+        TError.SetTVMLData(tvmlscript);
         flagplay = true;
         flagwait = false;
         flagpause = false;
@@ -376,7 +378,7 @@ public class ZTvmlengine : MonoBehaviour
     }
 
     /// <summary>
-    /// The stored value is not read anywhere in this class.
+    /// Every talk, an actor's or a narrator's, speaks at its rate times this value.
     /// </summary>
     public void adjustTtsSpeed(float speed)
     {
@@ -548,6 +550,7 @@ public class ZTvmlengine : MonoBehaviour
                     return;
                 }
                 string line = tvmlscript[linenumber];
+                TError.SetPlayRow(linenumber);
                 // The counter is advanced before parsing, so getLinenumber() reports the count of
                 // lines consumed, which is one past the index of the line that triggered.
                 linenumber++;
@@ -1309,7 +1312,7 @@ public class ZTvmlengine : MonoBehaviour
                     return;
                 string text = getParameter(doit, "text").cval;
                 string caption = getParameter(doit, "caption").cval;
-                float speed = getParameter(doit, "speed").fval;
+                float speed = getParameter(doit, "speed").pis == 0 ? getParameter(doit, "speed").fval : -1f;
                 if (caption == "")
                     caption = text;
                 bool wait = doit.wait;

@@ -119,17 +119,17 @@ public class ApeTests
     [Fact]
     public void TErrorKeepsTheMessageWithTheScriptLine()
     {
-        Engine.Reset();
+        ZTvmlengine teg = Scene.Build();
         var obj = new GameObject("loader");
         try
         {
+            TError.SetTVMLData(null);
             TError.ResetError();
             TError.Log(obj, "first");
             Assert.StartsWith("Object: loader\r\nException Message : \r\nfirst\r\n[", TError.GetError());
-            TError.SetTVMLData(new[] { "wait(time=1)", "drawing:setimage(name=a,filename=b.png)" });
-            TError.SetPlayRow(1);
-            TError.Log(obj, "second");
-            Assert.StartsWith("Error!!\r\ntvml: drawing:setimage(name=a,filename=b.png)\r\n row : 1\r\nObject: loader\r\nException Message : \r\nsecond", TError.GetError());
+            teg.playScript("wait(time=0)\ndrawing:setimage(name=a,filename=nosuch.png)");
+            Engine.Run(0.5f);
+            Assert.StartsWith("Error!!\r\ntvml: drawing:setimage(name=a,filename=nosuch.png)\r\n row : 1\r\nObject: TDrawingGenerator\r\n", TError.GetError());
             string kept = TError.GetError();
             TError.Log("only the log");
             Assert.Equal(kept, TError.GetError());

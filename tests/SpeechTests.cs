@@ -21,7 +21,7 @@ public class SpeechTests
         Speaker.OnSpeakAudioGenerationStart += record;
         try
         {
-            foreach (string type in new[] { "ja", "\"en-us, female\"", "English_(Great_Britain)" })
+            foreach (string type in new[] { "ja", "\"en-us, female\"", "English_(Great_Britain)", "female", "english" })
             {
                 teg.playOnelinetvml("narration:setvoice(name=narrator,voicetype=" + type + ",speed=1.5)");
                 teg.playOnelinetvml("narration:talk(name=narrator,text=hello,speed=-1,wait=no)");
@@ -32,6 +32,22 @@ public class SpeechTests
         Assert.Equal("en-US", used[1].Culture);
         Assert.Equal(Crosstales.RTVoice.Model.Enum.Gender.FEMALE, used[1].Gender);
         Assert.Equal("English_(Great_Britain)", used[2].Name);
+        Assert.Same(Speaker.Voices.Find(v => v.Gender == Crosstales.RTVoice.Model.Enum.Gender.FEMALE), used[3]);
+        Assert.Same(Speaker.Voices.Find(v => v.Culture == "en-US"), used[4]);
+    }
+
+    [Fact]
+    public void TalkSpeaksAtTheVoiceRateTimesTheAdjustment()
+    {
+        ZTvmlengine teg = Scene.Build();
+        Func<string, float> length = line => { teg.playOnelinetvml(line); AudioSource v = Voice(); v.name = "spoken"; return v.clip.length; };
+        teg.playOnelinetvml("narration:setvoice(name=narrator,voicetype=en,speed=2)");
+        float fast = length("narration:talk(name=narrator,text=" + Long + ",speed=2)");
+        float slow = length("narration:talk(name=narrator,text=" + Long + ",speed=0.5)");
+        Assert.Equal(fast, length("narration:talk(name=narrator,text=" + Long + ")"), 2);
+        teg.adjustTtsSpeed(4);
+        Assert.Equal(fast, length("narration:talk(name=narrator,text=" + Long + ",speed=0.5)"), 2);
+        Assert.True(slow > 2 * fast, slow + " s against " + fast + " s");
     }
 
     [Fact]
