@@ -215,6 +215,10 @@ public class ZCamera : MonoBehaviour {
 			cammove.move.ry = ry;
 			cammove.move.rz = rz;
 		}
+		// The turn takes the short way round from the current angles, as actors' turns do.
+		cammove.move.rx = camdata.rx + Mathf.DeltaAngle(camdata.rx, cammove.move.rx);
+		cammove.move.ry = camdata.ry + Mathf.DeltaAngle(camdata.ry, cammove.move.ry);
+		cammove.move.rz = camdata.rz + Mathf.DeltaAngle(camdata.rz, cammove.move.rz);
 		cammove.move.vangle = vangle;
 		cammove.move.speed = speed;
 		
@@ -280,8 +284,8 @@ public class ZCamera : MonoBehaviour {
 		difx = x - camdata.x;
 		dify = y - camdata.y;
 		difz = z - camdata.z;
-		// Rotation gaps are raw angle differences with no wrap at 360. A target of 350 from 10
-		// turns the long way through 340 degrees.
+		// Rotation gaps are raw angle differences; Move has already put the target on the short
+		// side of the current angle.
 		difrx = rx - camdata.rx;
 		difry = ry - camdata.ry;
 		difrz = rz - camdata.rz;

@@ -62,20 +62,22 @@ public class ZMovieDB : MonoBehaviour {
     }
 
     /// <summary>
-    /// Re-adding an existing name reuses its GameObject but adds another VideoPlayer, AudioSource
-    /// and ZMovie to it.
+    /// Re-adding an existing name reuses its GameObject with its VideoPlayer, AudioSource and
+    /// ZMovie.
     /// </summary>
     public void AddMovie(string namein, string filename) {
         int movieid = GetIdByName (namein);
         if (movieid == -1) {    // not found
             gameobject [num] = new GameObject (namein);
+            gameobject [num].AddComponent<VideoPlayer>();
+            gameobject [num].AddComponent<AudioSource>();
+            xmovie [num] = gameobject [num].AddComponent<ZMovie>();
             movieid = num;
             num += 1;
         }
         cname [movieid] = namein;
-        VideoPlayer movieplayer = gameobject[movieid].AddComponent<VideoPlayer>();
-        AudioSource moviesource = gameobject[movieid].AddComponent<AudioSource>();
-        xmovie [movieid] = gameobject[movieid].AddComponent<ZMovie>();
+        VideoPlayer movieplayer = gameobject[movieid].GetComponent<VideoPlayer>();
+        AudioSource moviesource = gameobject[movieid].GetComponent<AudioSource>();
 
         String filepath = "";
         String extension = "";

@@ -620,7 +620,7 @@ public class ZParser:MonoBehaviour
         "camera:delete(name=$)",
         "camera:disable(name=$,switch=on)",
         "camera:relativeoffset(name=$,switch=on,x=0,y=0,z=0,rx=0,ry=0,rz=0)",
-        "prop:openmodel(name=$,filename=$)",
+        "prop:openmodel(name=$,filename=$,assetname=$)",
         "prop:visible(name=$,switch=on)",
         "prop:openimageplate(name=$,filename=$,hsize=1.0,vsize=1.0,aspect=fit)",
         "prop:openmovieplate(name=$,moviename=$,hsize=1.0,vsize=1.0,aspect=fit)",

@@ -87,10 +87,10 @@ public class ZPropDB : MonoBehaviour {
 
 	//=======================================================================
 	public void Openmodel(string name, string filename, string assetname) {
-		StartCoroutine(Openmodel_(name, filename, assetname));
-		// Set after StartCoroutine, so it stays true until the coroutine finishes or fails, which
-		// polls IsOpenmodel.
+		// Set before StartCoroutine, so a load that fails before its first yield clears it; it
+		// stays true until the coroutine finishes or fails, which polls IsOpenmodel.
 		statOpenmodel = true;
+		StartCoroutine(Openmodel_(name, filename, assetname));
 	}
 	
 	public bool IsOpenmodel() {
@@ -198,7 +198,7 @@ public class ZPropDB : MonoBehaviour {
 			Destroy(gameobj.GetComponent<MeshCollider>());
 			gameobj.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 			gameobj.gameObject.tag = "tvmlprop";
-			gameobj.AddComponent<ZProp>();
+			gameobj.AddComponent<ZProp>().initialize();
 			AddProp(gameobj, 1);
 		} else {
 			resizemeshplane(gameobj, srch/10.0f, srcv/10.0f);
@@ -220,7 +220,7 @@ public class ZPropDB : MonoBehaviour {
 			gameobj.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 			gameobj.GetComponent<Renderer>().material.shader = Shader.Find ("Unlit/Texture");
 			gameobj.gameObject.tag = "tvmlprop";
-			gameobj.AddComponent<ZProp>();
+			gameobj.AddComponent<ZProp>().initialize();
 			AddProp(gameobj, 1);
 		} else {
 			resizemeshplane(gameobj, hsize/10.0f, vsize/10.0f);

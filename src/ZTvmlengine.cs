@@ -1632,6 +1632,14 @@ public class ZTvmlengine : MonoBehaviour
                 return;
             }
 
+            if (doit.commandname == "resume")
+            {
+                if (movie == null)
+                    return;
+                movie.Resume();
+                return;
+            }
+
             if (doit.commandname == "stop")
             {
                 if (movie == null)

@@ -53,6 +53,17 @@ public class CameraTests
     }
 
     [Fact]
+    public void MoveTurnsTheShortWayRound()
+    {
+        ZTvmlengine teg = Scene.Build();
+        teg.playScript("camera:position(name=Acam,ry=10)\ncamera:move(name=Acam,ry=350,speed=1,type=uniform)");
+        Engine.Run(2 / 60f + 0.5f);
+        Assert.Equal(0f, Mathf.DeltaAngle(0, Cam("Acam").eulerAngles.y), 0.5f);
+        Engine.Run(0.6f);
+        Assert.Equal(350f, Cam("Acam").eulerAngles.y, 0.01f);
+    }
+
+    [Fact]
     public void SwitchDisableAndRelativeOffset()
     {
         ZTvmlengine teg = Scene.Build();

@@ -1,4 +1,5 @@
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Video;
@@ -35,6 +36,24 @@ public class PropTests
     }
 
     [Fact]
+    public void OpenmodelTakesTheBundleAssetAndGoesOnPastAMissingModel()
+    {
+        string bundle = Path.Combine(Fixtures.Folder(), "models");
+        using (ZipArchive zip = ZipFile.Open(bundle, ZipArchiveMode.Create))
+        {
+            zip.CreateEntryFromFile(Path.Combine(Application.dataPath, "Resources", "placeholder.prefab"), "guy.prefab");
+            using (var w = new StreamWriter(zip.CreateEntry("seat.prefab").Open())) w.Write("seat\n  Cushion\n");
+        }
+        ZTvmlengine teg = Scene.Build();
+        teg.playScript("character:openmodel(name=carl,filename=" + bundle + ",assetname=guy)\nprop:openmodel(name=chair,filename=" + bundle + ",assetname=seat)\n"
+            + "prop:openmodel(name=ghost,filename=nosuch)\nwait(time=0.1)");
+        Engine.Run(0.5f);
+        Assert.False(teg.getStatusPlay());
+        Assert.NotNull(Scene.Bone("chair", "Cushion"));
+        Assert.Null(GameObject.Find("ghost"));
+    }
+
+    [Fact]
     public void MoveArrivesInSpeedSecondsAndHoldsTheScript()
     {
         ZTvmlengine teg = Scene.Build(() => new GameObject("box").tag = "tvmlprop");
@@ -67,6 +86,9 @@ public class PropTests
         var picture = (Texture2D)slide.GetComponent<Renderer>().material.mainTexture;
         Assert.Equal(4, picture.width);
         Assert.Equal(Color.red, picture.GetPixel(1, 1));
+        Engine.RunFrame();
+        Assert.Equal(Vector3.one, slide.transform.localScale);
+        Assert.Equal(new Vector3(-90, 0, 0), slide.transform.position);
 
         teg.playOnelinetvml("prop:openimageplate(name=slide,filename=tall.png,hsize=3,vsize=1,aspect=free)");
         Assert.Same(slide, GameObject.Find("slide"));
@@ -93,6 +115,7 @@ public class PropTests
         VideoPlayer player = GameObject.Find("clip").GetComponent<VideoPlayer>();
         Assert.Same(GameObject.Find("screen").GetComponent<Renderer>(), player.targetMaterialRenderer);
         Assert.True(player.isPlaying);
+        Assert.Equal(Vector3.one, GameObject.Find("screen").transform.localScale);
         Assert.Contains("movie clip " + movie, Report.Screen());
         Engine.Run(1.8f);
         Assert.Equal(3, teg.getLinenumber());
@@ -106,9 +129,16 @@ public class PropTests
         Engine.Run(0.5f);
         Assert.Equal(0.5, player.time, 1);
         Assert.False(player.isPlaying);
+        teg.playOnelinetvml("movie:resume(name=clip)");
+        Assert.True(player.isPlaying);
         teg.playOnelinetvml("movie:stop(name=clip)");
         Assert.False(player.isPlaying);
         Assert.Equal(0, player.time);
+
+        string other = Fixtures.Mp4(Path.Combine(Fixtures.Folder(), "other.mp4"), 1f);
+        teg.playOnelinetvml("movie:open(name=clip,filename=" + other + ")");
+        teg.playOnelinetvml("movie:play(name=clip)");
+        Assert.Contains("movie clip " + other, Report.Screen());
     }
 
     [Fact]
