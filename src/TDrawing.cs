@@ -410,7 +410,8 @@ public class TDrawing : MonoBehaviour
         }
         else
         {
-            DrawingAccessories.GetImageAlignOnParent(DA.align, X, Y, Width, Height, Parent.Width, Parent.Height, Parent.X, Parent.Y, out X, out Y);
+            Rect ParentRect = Parent.DrawingInstance.GetComponent<GUITexture>().pixelInset;
+            DrawingAccessories.GetImageAlignOnParent(DA.align, X, Y, Width, Height, ParentRect.width, ParentRect.height, ParentRect.x, ParentRect.y, out X, out Y);
         }
 
         DrawingInstance.GetComponent<GUITexture>().pixelInset = new Rect(X, Y, Width, Height);
@@ -547,9 +548,12 @@ public class TDrawing : MonoBehaviour
         DA.y = AnalyzeY;
 
             
-        // The target is always resolved against the screen size, even for a child, so a child
-        // given a percent here is placed relative to the screen rather than its parent.
-        DrawingAccessories.GetXYPosition(AnalyzeX, AnalyzeY, ScreenWidth, ScreenHeight, out TargetX, out TargetY);
+        // The target is resolved against the screen size, or for a child on its parent, as its
+        // first placement is.
+        if (Parent == null)
+            DrawingAccessories.GetXYPosition(AnalyzeX, AnalyzeY, ScreenWidth, ScreenHeight, out TargetX, out TargetY);
+        else
+            DrawingAccessories.GetXYPositionOnParent(AnalyzeX, AnalyzeY, Parent.DrawingInstance.GetComponent<GUITexture>().pixelInset.x, Parent.DrawingInstance.GetComponent<GUITexture>().pixelInset.y, Parent.DrawingInstance.GetComponent<GUITexture>().pixelInset.width, Parent.DrawingInstance.GetComponent<GUITexture>().pixelInset.height, out TargetX, out TargetY);
         TargetX = TargetX + DrawingInstance.GetComponent<GUITexture>().pixelInset.width / 2;
         TargetY = TargetY + DrawingInstance.GetComponent<GUITexture>().pixelInset.height / 2;
         DrawingAccessories.GetRefmode(TargetX, TargetY , DrawingInstance.GetComponent<GUITexture>().pixelInset.width , DrawingInstance.GetComponent<GUITexture>().pixelInset.height , Refmode, out ResultX, out ResultY);
@@ -890,6 +894,8 @@ public class TDrawing : MonoBehaviour
 						yield return new WaitForSeconds(0.1f);
 					}
 				}
+				// The last step may pass the target, so the fade ends on it.
+				DrawingText.GetComponent<GUIText>().material.color = new Color(color.r, color.g, color.b, transparent);
 			}
 			else if (speed == 0 || !SkipScript)
 			{
@@ -929,12 +935,14 @@ public class TDrawing : MonoBehaviour
 						yield return new WaitForSeconds(0.1f);
 					}
 				}
+				DrawingInstance.GetComponent<GUITexture>().color = new Color(color.r, color.g, color.b, transparent);
 			}
 			else if (speed == 0 || !SkipScript)
 			{
 				DrawingInstance.GetComponent<GUITexture>().color = new Color(color.r, color.g, color.b, transparent);
 			}
 		}
+		fadeStatus = false;
 	}
 
 	/// <summary>

@@ -166,18 +166,19 @@ public class TDrawingDB : MonoBehaviour {
 				}
 				else
 				{
-					// Alignment on a parent reads the parent's Width, Height, X and Y members
-					// rather than its pixelInset as the earlier steps do.
+					// Alignment on a parent reads the parent's current pixelInset, as the earlier
+					// steps do.
+					Rect ParentRect = CurrentDrawing.Parent.DrawingInstance.GetComponent<GUITexture>().pixelInset;
 					DrawingHelper.DrawingAccessories.GetImageAlignOnParent (
 							CurrentDrawing.DA.align ,
 							PosX ,
 							PosY ,
 							PlaneWidth ,
 							PlaneHeight ,
-							CurrentDrawing.Parent.Width ,
-							CurrentDrawing.Parent.Height ,
-							CurrentDrawing.Parent.X ,
-							CurrentDrawing.Parent.Y ,
+							ParentRect.width ,
+							ParentRect.height ,
+							ParentRect.x ,
+							ParentRect.y ,
 							out PosX ,
 							out PosY );
 
@@ -759,6 +760,8 @@ public class TDrawingDB : MonoBehaviour {
 		// case the name is found
 		if ( myplace != -1 )
 		{
+			// a deleted child leaves its parent's list
+			if ( DrawingServer[myplace].Parent != null ) DrawingServer[myplace].Parent.ChildList.Remove( name );
 			// destroy children
 			for ( int counter = 0 ; counter < childplace.Count ; counter++ )
 			{

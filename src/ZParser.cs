@@ -685,6 +685,7 @@ public class ZParser:MonoBehaviour
         "drawing:move(name=$,x=$,y=$,roll=0.0,height=100%,width=100%,speed=1.0,wait=no)",
         "drawing:fade(name=$,transparent=0%,speed=1.0,wait=yes)",
         "drawing:wait_move(name=$)",
+        "drawing:wait_fade(name=$)",
         "drawing:stop(name=$)",
         "drawing:delete(name=$)",
         "cgenv:bgcolor(r=0.0,g=0.0,b=0.0)",

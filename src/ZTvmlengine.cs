@@ -479,8 +479,8 @@ public class ZTvmlengine : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops every pending wait flag so waiting() reports not busy. For drawings this clears only
-    /// the move wait; fade waits are not handled here.
+    /// Drops every pending wait flag so waiting() reports not busy, for drawings the move and
+    /// fade waits.
     /// </summary>
     public void clearWaitingAll()
     {
@@ -511,6 +511,7 @@ public class ZTvmlengine : MonoBehaviour
         foreach (TDrawing item in Tdrawingdb.DrawingServer)
         {
             item.setMoveAsync(false);
+            item.setFadeAsync(false);
         }
         direct.clearWaiting();
     }
@@ -667,8 +668,10 @@ public class ZTvmlengine : MonoBehaviour
         // Unlike clearStatusAll, these loops do not skip null entries in DrawingServer.
         foreach (TDrawing item in Tdrawingdb.DrawingServer)
         {
-            // A drawing blocks only when its move was flagged to wait and it is still moving.
+            // A drawing blocks only when its move or fade was flagged to wait and is still running.
             if (item.getMoveAsync() && item.getStatusMove())
+                busy = true;
+            if (item.getFadeAsync() && item.getStatusFade())
                 busy = true;
             // An image drawing keeps the script waiting until its texture is ready, whatever the
             // wait flag says.
@@ -1762,9 +1765,7 @@ public class ZTvmlengine : MonoBehaviour
                 if (item != null)
                 {
                     item.Fade(transparent, speed, false);
-                    // The fade wait flag is always set to false here and in wait_fade, so fades
-                    // never hold the script.
-                    item.setFadeAsync(false);
+                    item.setFadeAsync(doit.wait);
                 }
             }
 
@@ -1773,7 +1774,7 @@ public class ZTvmlengine : MonoBehaviour
                 string name = getParameter(doit, "name").cval;
                 item = Tdrawingdb.Search(name);
                 if (item != null)
-                    item.setFadeAsync(false);
+                    item.setFadeAsync(true);
             }
 
             if (doit.commandname == "delete")

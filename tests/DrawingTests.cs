@@ -41,8 +41,9 @@ public class DrawingTests
             + "drawing:settext(name=t2,parent=box,text=<font size='30' color='#0000ff'>Big</font>,align=center)\n"
             + "drawing:settext(name=t3,text=<border color='#00ff00' width='2'>Edged</border>,x=0%,y=-40%,width=50%,height=10%)\n"
             + "drawing:settext(name=t4,text=A rather long line of words that needs wrapping,width=10%,height=20%,overtext=flowreturn)\n"
-            + "drawing:settext(name=t5,text=Short,width=40%,height=10%,overtext=fit)");
-        Engine.Run(6 / 60f);
+            + "drawing:settext(name=t5,text=Short,width=40%,height=10%,overtext=fit)\n"
+            + "drawing:settext(name=t6,text=<font r='0' b='0'>Green</font>)");
+        Engine.Run(7 / 60f);
         Assert.Equal("Hello\nWorld", Text("t1").text);
         Assert.False(Text("t1").enabled);
         teg.playOnelinetvml("drawing:display(name=box,switch=on)");
@@ -53,6 +54,8 @@ public class DrawingTests
         Assert.Equal(756f, r.y + r.height / 2, 1);
         Assert.Equal(30, Text("t2").fontSize);
         Assert.Equal(Color.blue, Text("t2").material.color);
+        // Channels left out of a font tag are full, and the colour opaque.
+        Assert.Equal(Color.green, Text("t6").material.color);
         Assert.Equal("Big", Text("t2").text);
         Assert.Equal(1152f, Text("t2").GetScreenRect().center.x, 1);
         // A border of 2 pixels: outline copies around the text, in the border colour.
@@ -128,26 +131,52 @@ public class DrawingTests
     }
 
     [Fact]
-    public void FadeStepsTheAlphaToTheOpacity()
+    public void FadeStepsTheAlphaToTheOpacityAndHoldsTheScript()
     {
         ZTvmlengine teg = Scene.Build();
-        teg.playScript(Base + "drawing:settext(name=t1,parent=box,text=Hi)\ndrawing:display(name=box,switch=on)\ndrawing:fade(name=box,transparent=50%,speed=1)");
+        teg.playScript(Base + "drawing:settext(name=t1,parent=box,text=Hi)\ndrawing:display(name=box,switch=on)\ndrawing:fade(name=box,transparent=50%,speed=1)\n"
+            + "wait(time=1)\ndrawing:fade(name=box,transparent=100%,speed=0.5,wait=no)\ndrawing:wait_fade(name=box)\nwait(time=1)");
         Engine.Run(4 / 60f + 0.5f);
         Assert.InRange(Box("box").color.a, 0.65f, 0.8f);
-        Engine.Run(1);
+        Assert.Equal(4, teg.getLinenumber());
+        Engine.Run(0.9f);
+        Assert.Equal(5, teg.getLinenumber());
         Assert.Equal(0.5f, Box("box").color.a, 2);
         Assert.Equal(0.5f, Text("t1").material.color.a, 2);
+        Engine.Run(1.1f);
+        Assert.Equal(7, teg.getLinenumber());
+        Engine.Run(0.6f);
+        Assert.Equal(8, teg.getLinenumber());
+        Assert.Equal(1f, Box("box").color.a);
+        Assert.Equal(1f, Text("t1").material.color.a);
+    }
+
+    [Fact]
+    public void ChildrenArePlacedOnTheirParentWhereItIsNow()
+    {
+        ZTvmlengine teg = Scene.Build();
+        teg.playScript(Base + "drawing:settext(name=t1,parent=box,text=Hi,x=30%,width=20%,height=50%)\ndrawing:move(name=t1,x=0%,y=0%,speed=1,wait=yes)\n"
+            + "drawing:move(name=box,x=-10%,y=20%,speed=1,wait=yes)\ndrawing:setimage(name=img,parent=box,filename=Draw/clear,width=10%,height=10%,align=left)\nwait(time=1)");
+        Engine.Run(2.5f);
+        Rect box = Box("box").ScreenRect();
+        Assert.Equal(864f - 384, box.x, 8f);
+        Scene.Near(box.center, Box("t1").ScreenRect().center, 8f);
+        Assert.Equal(box.x, Box("img").ScreenRect().x);
     }
 
     [Fact]
     public void DeleteRemovesTheDrawingAndItsChildren()
     {
         ZTvmlengine teg = Scene.Build();
-        teg.playScript(Base + "drawing:settext(name=t1,parent=box,text=Hi)\ndrawing:delete(name=box)");
-        Engine.Run(4 / 60f);
-        Assert.Null(GameObject.Find("box"));
-        Assert.Null(GameObject.Find("t1"));
+        teg.playScript(Base + "drawing:settext(name=t1,parent=box,text=Hi)\ndrawing:settext(name=t2,parent=box,text=Ho)\ndrawing:delete(name=t1)\n"
+            + "drawing:display(name=box,switch=on)\ndrawing:delete(name=box)");
+        Engine.Run(5 / 60f);
         Assert.Null(GameObject.Find("t1:Text"));
+        Assert.True(Text("t2").enabled);
+        Engine.RunFrame();
+        Assert.Null(GameObject.Find("box"));
+        Assert.Null(GameObject.Find("t2"));
+        Assert.Null(GameObject.Find("t2:Text"));
         Assert.Null(GameObject.FindObjectOfType<TDrawingDB>().Search("box"));
     }
 
@@ -155,10 +184,11 @@ public class DrawingTests
     public void ViewportChangeLaysDrawingsOutAgain()
     {
         ZTvmlengine teg = Scene.Build();
-        teg.playScript(Base);
-        Engine.Run(2 / 60f);
+        teg.playScript(Base + "drawing:setimage(name=img,parent=box,filename=Draw/clear,width=10%,height=10%,align=left)");
+        Engine.Run(0.2f);
         teg.setPlayerViewPortRect(0, 0, 0.5f, 0.5f);
         Rect(new Rect(432, 324, 288, 108), Box("box").ScreenRect());
+        Assert.Equal(432f, Box("img").ScreenRect().x);
     }
 
     [Fact]

@@ -308,10 +308,10 @@ public class DrawingAccessories
         /// <param name="BorderObjects"></param>
         public static void SetTextCompressor(TextAndAttribute textAndAttribute, GameObject SetText, GameObject DrawingInstance,ref string FontSize,out GameObject EditedSetText,out ArrayList BorderObjects)
 	    {
-		    // R, G and B start at 225 and are shared by the font and border tags, so an r, g or b
+		    // R, G and B start at 255 and are shared by the font and border tags, so an r, g or b
 		    // set in one tag carries into later tags.
 		    Color color = new Color32(0, 0, 0, 40);
-		    int HaveToBeUsed = 225;  //< i can use 0~255 so use max num = 225
+		    int HaveToBeUsed = 255;  //< i can use 0~255 so use max num = 255
 		    byte B;
 		    byte G;
 		    byte R = Convert.ToByte(HaveToBeUsed);
@@ -376,8 +376,7 @@ public class DrawingAccessories
                             if (TempNumber > 1) TempNumber = 1f;
                             TempNumber = 255f* TempNumber /1f;
                             R = (byte)TempNumber;
-                            // The alpha here is 225, not 255.
-                            color = new Color32(R, G, B, 225);
+                            color = new Color32(R, G, B, 255);
                             
                             SetText.GetComponent<GUIText>().material.color = color;
                             
@@ -390,7 +389,7 @@ public class DrawingAccessories
                             if (TempNumber > 1) TempNumber = 1;
                             TempNumber = 255f* TempNumber /1f;
                             G = (byte)TempNumber;
-                            color = new Color32(R, G, B, 225);
+                            color = new Color32(R, G, B, 255);
 
                             SetText.GetComponent<GUIText>().material.color = color; 
                                               
@@ -403,7 +402,7 @@ public class DrawingAccessories
                             if (TempNumber > 1) TempNumber =1;
                             TempNumber = 255f* TempNumber /1f;
                             B = (byte)TempNumber;
-                            color = new Color32(R, G, B, 225);
+                            color = new Color32(R, G, B, 255);
                             SetText.GetComponent<GUIText>().material.color = color;                       
                         
                         }
@@ -434,7 +433,7 @@ public class DrawingAccessories
                             // before the byte cast.
                             TempNumber= 255.0f* TempNumber /1f;
                             R = (byte)TempNumber;
-                            tempColor = new Color32(R, G, B, 225);
+                            tempColor = new Color32(R, G, B, 255);
 
 
                         }
@@ -444,7 +443,7 @@ public class DrawingAccessories
                             float.TryParse(ValueData, out TempNumber);
                             TempNumber= 255.0f* TempNumber /1.0f;
                             G = (byte)TempNumber;
-                            tempColor = new Color32(R, G, B, 225);
+                            tempColor = new Color32(R, G, B, 255);
                         }
                         if (keyData == "b")
                         {
@@ -452,7 +451,7 @@ public class DrawingAccessories
                             float.TryParse(ValueData, out TempNumber);
                             TempNumber= 255.0f* TempNumber /1f;
                             B = (byte)TempNumber;
-                            tempColor = new Color32(R, G, B, 225);
+                            tempColor = new Color32(R, G, B, 255);
                             
                         }
 
