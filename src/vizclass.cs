@@ -373,12 +373,12 @@ public class vizclass : MonoBehaviour
 				{
 					string text="";
 					string subtitle = "";
-					// The subtitle is the first (subtitle:...) group, but the removal regex is
-					// greedy and deletes from the first "(subtitle:" to the last ")" on the line.
+					// The subtitle is the first (subtitle:...) group, and only that group is removed
+					// from the spoken text.
 					if ((match = System.Text.RegularExpressions.Regex.Match(line, @"\(subtitle:(.*?)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase)).Success)
 					{
 						subtitle=match.Groups[1].Value.Trim();
-						text=System.Text.RegularExpressions.Regex.Replace(line, @"\(subtitle:.*\)", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+						text=System.Text.RegularExpressions.Regex.Replace(line, @"\(subtitle:.*?\)", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 					}else{
 						text=line;
 					}

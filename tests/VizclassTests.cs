@@ -65,6 +65,20 @@ public class VizclassTests
     }
 
     [Fact]
+    public void ASubtitleLeavesTheOtherWordsAndAShowNeedsNoMusic()
+    {
+        List<string> screens = Run("(opening image: title.png)\n(opening title: 1 sec)\nHello everyone (subtitle: Hello) and welcome (all of you).\n"
+            + "Hello everyone and welcome (all of you).\n", "screen\n" + Play + Screens(16, 0.5f));
+        Assert.DoesNotContain("Exception", string.Concat(screens));
+        Assert.DoesNotContain("sound titlemusic", string.Concat(screens));
+        Assert.Contains("drawing titleimage", screens[1]);
+        var lengths = screens.SelectMany(s => s.Split('\n')).Where(l => l.StartsWith("sound TTSRtvoice"))
+            .Select(l => l.Split(' ')).GroupBy(w => w[2], w => w[5]).Select(g => g.First()).ToList();
+        Assert.Equal(2, lengths.Count);
+        Assert.Equal(lengths[0], lengths[1]);
+    }
+
+    [Fact]
     public void PauseHoldsTheShowAndPlayGoesOn()
     {
         List<string> screens = Run("A long sentence for the presenter to say while the show is held for a while.\n",
