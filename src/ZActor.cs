@@ -46,6 +46,7 @@ public class ZActor : MonoBehaviour
     readonly Transform[] node = new Transform[20];
     Transform jaw, leye, reye;
     readonly Dictionary<Transform, Quaternion> rest = new Dictionary<Transform, Quaternion>();
+    readonly Dictionary<Transform, Quaternion> bind = new Dictionary<Transform, Quaternion>();
     readonly Dictionary<Transform, Quaternion> restFromRoot = new Dictionary<Transform, Quaternion>();
     Vector3 hipRest;
     float footHeight;
@@ -149,9 +150,9 @@ public class ZActor : MonoBehaviour
     }
 
     /// <summary>
-    /// Binds the bones by Modelinfo's names, brings the arms down from a T-pose by the initpose_
-    /// values when t_pose is set, keeps that as the rest pose and this place as the first, and sets
-    /// up speech.
+    /// Binds the bones by Modelinfo's names, keeps the model's own pose for poses and mocap, brings
+    /// the arms down from a T-pose by the initpose_ values when t_pose is set, keeps that as the
+    /// rest pose and this place as the first, and sets up speech.
     /// </summary>
     public void initialize()
     {
@@ -168,6 +169,8 @@ public class ZActor : MonoBehaviour
         jaw = FindBone(transform, info.bonename_jaw);
         leye = FindBone(transform, info.bonename_leye);
         reye = FindBone(transform, info.bonename_reye);
+        foreach (Transform b in Bones())
+            bind[b] = b.localRotation;
 
         if (info.t_pose)
         {
@@ -482,6 +485,7 @@ public class ZActor : MonoBehaviour
     /// </summary>
     IEnumerator Steps(Vector3 target, bool turnFirst, float speed, float stride, float raise, float updown, float bodyswing, float armswing, float headswing, float waistlevel)
     {
+        FreeLegs();
         Vector3 start = transform.position;
         Vector3 d = target - start;
         float distance = d.magnitude;
@@ -533,6 +537,14 @@ public class ZActor : MonoBehaviour
         IEnumerator settle = Settle(0.2f);
         while (settle.MoveNext())
             yield return settle.Current;
+    }
+
+    /// <summary>Gives the legs and hips back to walking and posture from a pose or a held mocap.</summary>
+    void FreeLegs()
+    {
+        foreach (int n in new[] { 10, 11, 12, 14, 15, 16 })
+            jointSet[n] = false;
+        hipOffset = Vector3.zero;
     }
 
     /// <summary>Feet together under the actor, hips at standing height, swings at rest.</summary>
@@ -611,6 +623,7 @@ public class ZActor : MonoBehaviour
 
     IEnumerator Hips(float speed, float level, float position)
     {
+        FreeLegs();
         float l0 = hipLevel, p0 = hipPosition;
         return Over(speed, "", f => { hipLevel = Mathf.Lerp(l0, level, f); hipPosition = Mathf.Lerp(p0, position, f); });
     }
@@ -786,7 +799,7 @@ public class ZActor : MonoBehaviour
             mocapdb.getMotiondata(id, ref m, t, first, end + 1, ydiff);
             foreach (int n in used)
             {
-                joint[n] = new Vector3(m.node[n].rx, -m.node[n].ry, -m.node[n].rz);
+                joint[n] = Turns(m.node[n], mocapdb.getChannels(id, n)).eulerAngles;
                 jointSet[n] = true;
             }
             if (!ignored.Contains("Hips"))
@@ -819,6 +832,16 @@ public class ZActor : MonoBehaviour
             jointSet[n] = startSet[n];
     }
 
+    /// <summary>A BVH joint's turns composed in the file's channel order, mirrored into the engine's
+    /// left-handed frame as the root's x is.</summary>
+    static Quaternion Turns(Node v, int[] channels)
+    {
+        Quaternion q = Quaternion.identity;
+        foreach (int c in channels ?? new int[0])
+            q = q * (c == 3 ? Quaternion.Euler(v.rx, 0, 0) : c == 4 ? Quaternion.Euler(0, -v.ry, 0) : c == 5 ? Quaternion.Euler(0, 0, -v.rz) : Quaternion.identity);
+        return q;
+    }
+
     void Blend(Vector3[] a, Vector3 aOffset, Vector3[] b, Vector3 bOffset, List<int> used, float f)
     {
         foreach (int n in used)
@@ -849,8 +872,9 @@ public class ZActor : MonoBehaviour
         Apply(level);
     }
 
-    /// <summary>Lays the bones out from the pose state: joints from their rest by the pose layer,
-    /// then the procedural parts, then the legs to the feet.</summary>
+    /// <summary>Lays the bones out from the pose state: joints set by a pose or mocap from the
+    /// model's own pose, the others at rest, then the procedural parts (arms swinging about the
+    /// actor's side-to-side axis), then the legs to the feet.</summary>
     void Apply(float lipsync = 0f)
     {
         transform.rotation = Quaternion.Euler(0, heading, 0) * Quaternion.Euler(tiltX, 0, tiltZ);
@@ -858,7 +882,7 @@ public class ZActor : MonoBehaviour
             return;
         for (int n = 0; n < node.Length; n++)
             if (node[n] != null)
-                node[n].localRotation = rest[node[n]] * (jointSet[n] ? Quaternion.Euler(joint[n]) : Quaternion.identity);
+                node[n].localRotation = jointSet[n] ? bind[node[n]] * Quaternion.Euler(joint[n]) : rest[node[n]];
         node[0].position = transform.TransformPoint(new Vector3(hipRest.x, hipLevel + hipBob, hipPosition) + hipOffset);
         node[0].localRotation = node[0].localRotation * Quaternion.Euler(waist, 0, 0);
         if (node[1] != null)
@@ -882,9 +906,9 @@ public class ZActor : MonoBehaviour
         if (reye != null)
             reye.localRotation = rest[reye] * Quaternion.Euler(eyes.x, eyes.y, 0);
         if (node[3] != null && !jointSet[3])
-            node[3].localRotation = node[3].localRotation * Quaternion.Euler(armSwing - armGesture, 0, 0);
+            node[3].rotation = transform.rotation * Quaternion.Euler(armSwing - armGesture, 0, 0) * Quaternion.Inverse(transform.rotation) * node[3].rotation;
         if (node[7] != null && !jointSet[7])
-            node[7].localRotation = node[7].localRotation * Quaternion.Euler(-armSwing - armGesture, 0, 0);
+            node[7].rotation = transform.rotation * Quaternion.Euler(-armSwing - armGesture, 0, 0) * Quaternion.Inverse(transform.rotation) * node[7].rotation;
         if (!jointSet[10] && !jointSet[11] && !jointSet[12])
             Leg(node[10], node[11], node[12], foot[0]);
         if (!jointSet[14] && !jointSet[15] && !jointSet[16])

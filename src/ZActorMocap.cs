@@ -8,6 +8,8 @@ public class mocapDb {
 	public int m_FrameCount;
 	public float m_FrameTime;
 	public ManData[] m_pData;
+	/// <summary>Each node's channel codes in the file's order.</summary>
+	public int[][] m_Channels = new int[23][];
 }
 
 public class ZActorMocap : MonoBehaviour {
@@ -82,6 +84,11 @@ public class ZActorMocap : MonoBehaviour {
 	//モーキャブデータのフレーム数を返す
 	public int getFrameCount(int id){
 		return ((mocapDb)mocapdb[id]).m_FrameCount;
+	}
+
+	//ノードのチャンネルをファイルの順で返す
+	public int[] getChannels(int id,int node){
+		return ((mocapDb)mocapdb[id]).m_Channels[node];
 	}
 
 	//モーキャブデータの時間をフレーム範囲で返す
@@ -347,6 +354,10 @@ public class ZActorMocap : MonoBehaviour {
 						bvhjoint [j].inode = 18;
 					} else if (bvhjoint [j].name == "Head") {
 						bvhjoint [j].inode = 19;
+					}
+					if (bvhjoint [j].inode != -1) {
+						((mocapDb)mocapdb [id]).m_Channels [bvhjoint [j].inode] = new int[bvhjoint [j].numchannels];
+						Array.Copy (bvhjoint [j].channels, ((mocapDb)mocapdb [id]).m_Channels [bvhjoint [j].inode], bvhjoint [j].numchannels);
 					}
 				}
 				//キーフレーム位置変化　

@@ -59,6 +59,22 @@ public class LocomotionTests
     }
 
     [Fact]
+    public void ArmSwingMovesTheHandsForwardAndBack()
+    {
+        ZTvmlengine teg = Scene.Build("anna");
+        teg.playOnelinetvml("character:walk(name=anna,step=2,armswing=40,speed=0.5,wait=no)");
+        float ahead = 0, behind = 0;
+        for (int i = 0; i < 90; i++)
+        {
+            Engine.RunFrame();
+            float z = Scene.Bone("anna", "LeftHand").position.z - Anna.position.z;
+            ahead = Mathf.Max(ahead, z);
+            behind = Mathf.Min(behind, z);
+        }
+        Assert.True(ahead > 0.05f && behind < -0.05f, "hand from " + behind + " to " + ahead);
+    }
+
+    [Fact]
     public void TurnGoesTheShortWayRound()
     {
         ZTvmlengine teg = Scene.Build("anna");

@@ -30,7 +30,8 @@ public class PoseTests
         Engine.Run(0.6f);
         Assert.Equal(7, teg.getLinenumber());
         Scene.Near(new Vector3(30, 0, -60), Euler("LeftArm"), 0.01f);
-        Scene.Near(new Vector3(-20, 0, 0), Euler("RightForeArm") - new Vector3(-70, 0, 0), 0.01f);
+        // Poses turn the joints from the model's own pose, not from the rest that Modelinfo gives.
+        Scene.Near(new Vector3(-20, 0, 0), Euler("RightForeArm"), 0.01f);
         Engine.Run(0.6f);
         Assert.Equal(11, teg.getLinenumber());
         Scene.Near(new Vector3(30, 0, -50), Euler("LeftArm"), 0.01f);
@@ -131,8 +132,8 @@ Frame Time: 0.5
         Assert.Equal(20f, Euler("Spine").x, 0.5f);
         Assert.Equal(20f, Euler("LeftLeg").x, 0.5f);
         Engine.Run(0.25f);
-        // Between the last two frames: chest 30 about x, -5 about y (turned to the engine's hand).
-        Scene.Near(new Vector3(30, -5, 0), Euler("Spine"), 0.5f);
+        // Between the last two frames: chest 30 about x, then 5 about y (turned to the engine's hand).
+        Assert.InRange(Quaternion.Angle(Quaternion.Euler(30, 0, 0) * Quaternion.Euler(0, -5, 0), Scene.Bone("anna", "Spine").localRotation), 0f, 0.5f);
         Engine.Run(0.65f);
         Assert.Equal(2, teg.getLinenumber());
         // The last frame: hips 1.2 leg lengths up, moved 0.2 leg lengths along -x, twice over.
@@ -159,8 +160,34 @@ Frame Time: 0.5
         Assert.Equal(2, teg.getLinenumber());
         Engine.Run(0.55f);
         Assert.Equal(3, teg.getLinenumber());
-        Assert.Equal(40f, Euler("Spine").x, 0.1f);
+        Assert.InRange(Quaternion.Angle(Quaternion.Euler(40, 0, 0) * Quaternion.Euler(0, -10, 0), Scene.Bone("anna", "Spine").localRotation), 0f, 0.1f);
         // ydiff keeps only the change of height from the first frame played: 0.2 leg lengths.
         Assert.Equal(0.208f + 0.2f * 0.21f, Scene.Bone("anna", "hip").position.y, 3);
+
+        // A walk takes the legs and the hips back from the held motion.
+        teg.playOnelinetvml("character:walk(name=anna,step=2,speed=0.5,wait=no)");
+        float thigh = 0;
+        for (int i = 0; i < 60 * 2; i++)
+        {
+            Engine.RunFrame();
+            thigh = Mathf.Max(thigh, Mathf.Abs(Euler("LeftUpLeg").x));
+        }
+        Assert.True(thigh > 10, "thigh turned " + thigh);
+        Scene.Near(new Vector3(0, 0.208f, 0.4f), Scene.Bone("anna", "hip").position, 0.001f);
+    }
+
+    [Fact]
+    public void MocapComposesAJointsTurnsInTheFilesChannelOrder()
+    {
+        File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "armup.bvh"), "HIERARCHY\nROOT Hips\n{\nOFFSET 0 0 0\n"
+            + "CHANNELS 6 Xposition Yposition Zposition Zrotation Xrotation Yrotation\nJOINT LeftHip\n{\nOFFSET 1 -4 0\nCHANNELS 3 Zrotation Xrotation Yrotation\n}\n"
+            + "JOINT LeftShoulder\n{\nOFFSET 1 4 0\nCHANNELS 3 Zrotation Xrotation Yrotation\n}\n}\nMOTION\nFrames: 2\nFrame Time: 0.1\n"
+            + "0 4 0 0 0 0 0 0 0 -80 0 40\n0 4 0 0 0 0 0 0 0 -80 0 40\n");
+        ZTvmlengine teg = Scene.Build("anna");
+        teg.playScript("character:openmocap(motion=up,filename=armup.bvh)\ncharacter:mocap(name=anna,motion=up,preresettime=0,stopmode=hold)");
+        Engine.Run(0.5f);
+        // Z -80 then Y 40 from the T-pose: the left arm down, forward and in.
+        Vector3 arm = (Scene.Bone("anna", "LeftForeArm").position - Scene.Bone("anna", "LeftArm").position).normalized;
+        Scene.Near(new Vector3(-0.133f, -0.754f, -0.643f), arm, 0.002f);
     }
 }

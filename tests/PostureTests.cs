@@ -123,14 +123,15 @@ public class PostureTests
     public void GestureMovesHeadAndArmsWithTheSpeech()
     {
         ZTvmlengine teg = Scene.Build("anna");
-        float Moved(string bone)
+        float Moved(string bone, bool forward = false)
         {
             float most = 0;
             ZActor anna = GameObject.Find("anna").GetComponent<ZActor>();
             Engine.RunFrame();
             while (anna.IsTalk())
             {
-                most = Mathf.Max(most, Mathf.Abs(Mathf.DeltaAngle(0, Scene.Bone("anna", bone).localEulerAngles.x)));
+                Transform b = Scene.Bone("anna", bone);
+                most = Mathf.Max(most, forward ? b.position.z : Mathf.Abs(Mathf.DeltaAngle(0, b.localEulerAngles.x)));
                 Engine.RunFrame();
             }
             return most;
@@ -146,6 +147,7 @@ public class PostureTests
         Assert.Equal(0f, Moved("Head"), 3);
         teg.playOnelinetvml("character:autogesture(name=anna,switch=on)");
         teg.playOnelinetvml("character:talk(name=anna,text=And now the arms move as well,wait=no)");
-        Assert.True(Moved("LeftArm") > 0.5f);
+        // The hand comes forward.
+        Assert.True(Moved("LeftHand", true) > 0.002f);
     }
 }

@@ -4,9 +4,10 @@
 //
 // Prefab format of this stand-in (the engine's own is out of reach): a text file, extension
 // .prefab, one object a line, two spaces of indent per child level:
-//     Name | Component Component ... | x y z | rx ry rz | sx sy sz
+//     Name | Component field=value ... Component ... | x y z | rx ry rz | sx sy sz
 // Everything after the name is optional; the pose is local, rotations are Euler degrees; component
-// types are found by their short name (UnityEngine's first). Lines starting with # are comments.
+// types are found by their short name (UnityEngine's first), and a field=value after one sets that
+// public field of it. Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -90,7 +91,13 @@ namespace UnityEngine
                 string[] parts = raw.Trim().Split('|').Select(p => p.Trim()).ToArray();
                 string[] comps = parts.Length > 1 ? parts[1].Split((char[])null, StringSplitOptions.RemoveEmptyEntries) : new string[0];
                 var g = new GameObject(parts[0], false, comps.Contains("RectTransform"));
-                foreach (string c in comps) if (c != "RectTransform" && c != "Transform") g.AddComponent(FindType(c));
+                Component last = null;
+                foreach (string c in comps)
+                {
+                    int eq = c.IndexOf('=');
+                    if (eq > 0) { var f = last.GetType().GetField(c.Substring(0, eq)); f.SetValue(last, Convert.ChangeType(c.Substring(eq + 1), f.FieldType, CultureInfo.InvariantCulture)); }
+                    else if (c != "RectTransform" && c != "Transform") last = g.AddComponent(FindType(c));
+                }
                 if (parts.Length > 2) g.transform.localPosition = Vec(parts[2], Vector3.zero);
                 if (parts.Length > 3) g.transform.localRotation = Quaternion.Euler(Vec(parts[3], Vector3.zero));
                 if (parts.Length > 4) g.transform.localScale = Vec(parts[4], Vector3.one);
