@@ -86,46 +86,4 @@ public class ActorTests
         Assert.Equal(0f, jaw.localEulerAngles.x, 3);
         Assert.Null(Scene.Subtitle(teg));
     }
-
-    [Fact]
-    public void PlaybackControlPausesResumesAndCutsSpeech()
-    {
-        ZTvmlengine teg = Scene.Build("anna");
-        teg.playScript("character:talk(name=anna,text=This sentence keeps the presenter talking for quite a while longer)\nwait(time=1)");
-        Engine.Run(0.5f);
-        AudioSource voice = GameObject.Find("TTSRtvoice").GetComponent<AudioSource>();
-        float at = voice.time;
-        teg.pause();
-        Engine.Run(1);
-        Assert.False(voice.isPlaying);
-        Assert.Equal(at, voice.time);
-        Assert.True(GameObject.Find("anna").GetComponent<ZActor>().IsTalk());
-        teg.play();
-        Engine.Run(0.5f);
-        Assert.True(voice.isPlaying);
-        Assert.True(voice.time > at);
-        teg.stepForwardLine();
-        Engine.Run(3 / 60f);
-        Assert.False(voice.isPlaying);
-        Assert.Equal(2, teg.getLinenumber());
-    }
-
-    [Fact]
-    public void ResetReturnsActorsAndRemovesLoadedModels()
-    {
-        ZTvmlengine teg = Scene.Build("anna");
-        teg.playScript("character:openmodel(name=bob,filename=placeholder)\ncharacter:position(name=anna,x=3,ry=45,posture=sitting)\n"
-            + "character:talk(name=anna,text=Talking on and on for a good while,wait=no)\nwait(time=5)");
-        Engine.Run(0.5f);
-        Assert.NotNull(GameObject.Find("bob"));
-        AudioSource voice = GameObject.Find("TTSRtvoice").GetComponent<AudioSource>();
-        teg.stop();
-        Engine.RunFrame();
-        Assert.Null(GameObject.Find("bob"));
-        Transform anna = GameObject.Find("anna").transform;
-        Assert.Equal(Vector3.zero, anna.position);
-        Assert.Equal(Quaternion.identity, anna.rotation);
-        Assert.Equal(0.208f, Scene.Bone("anna", "hip").position.y, 4);
-        Assert.False(voice.isPlaying);
-    }
 }

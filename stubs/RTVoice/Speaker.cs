@@ -25,13 +25,11 @@ namespace Crosstales.RTVoice.Model
         public string Age;
         /// <summary>The espeak-ng voice to ask for with -v.</summary>
         public string Identifier;
-        public override string ToString() { return Name + " (" + Culture + ", " + Gender + ")"; }
     }
 
     public class Wrapper
     {
         public string Uid;
-        public string Text;
         public Voice Voice;
     }
 }
@@ -94,7 +92,7 @@ namespace Crosstales.RTVoice
         /// rate, pitch and volume are 1 for the voice's own. Returns the uid of the events it raises.</summary>
         public static string Speak(string text, AudioSource source, Voice voice, bool speakImmediately, float rate, float pitch, float volume, string outputFile, bool forceSSML)
         {
-            var wrapper = new Wrapper { Uid = "rtv" + (++count), Text = text, Voice = voice };
+            var wrapper = new Wrapper { Uid = "rtv" + (++count), Voice = voice };
             OnSpeakAudioGenerationStart?.Invoke(wrapper);
             string args = "--stdout -s " + (int)(175 * rate) + " -p " + Mathf.Clamp((int)(50 * pitch), 0, 99) + " -a " + Mathf.Clamp((int)(100 * volume), 0, 200);
             if (voice != null) args += " -v " + voice.Identifier;

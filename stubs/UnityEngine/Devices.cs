@@ -14,20 +14,17 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
         /// <summary>The viewport, in fractions of the screen.</summary>
         public Rect rect = new Rect(0, 0, 1, 1);
         public int pixelWidth { get { return (int)(rect.width * Screen.width); } }
         public int pixelHeight { get { return (int)(rect.height * Screen.height); } }
-        public static Camera main { get { return GameObject.scene.SelectMany(g => g.components).OfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); } }
     }
     public class AudioListener : Behaviour { }
     public class GUILayer : Behaviour { }
     public class Collider : Component { public bool enabled = true; }
     public class MeshCollider : Collider { }
 
-    public enum LightType { Spot, Directional, Point, Area }
+    public enum LightType { Spot, Directional, Point }
     public enum LightShadows { None, Hard, Soft }
     public class Light : Behaviour
     {
@@ -98,8 +95,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
-        public bool playOnAwake = true;
         public float time;
         bool playing, paused;
         public bool isPlaying { get { return playing && !paused; } }
@@ -112,12 +107,11 @@ namespace UnityEngine
             if (!isPlaying || !enabled || clip == null) return;
             time += Time.deltaTime * pitch;
             if (time < clip.length) return;
-            if (loop) time %= Math.Max(clip.length, 1e-6f);
-            else { playing = false; time = 0; }
+            playing = false; time = 0;
         }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -142,7 +136,6 @@ namespace UnityEngine
             pixels = format == TextureFormat.RGB24 ? colors.Select(c => new Color(c.r, c.g, c.b, 1)).ToArray() : (Color[])colors.Clone();
         }
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Compress(bool highQuality) { }
 
@@ -168,11 +161,7 @@ namespace UnityEngine
     {
         public string path { get; private set; }
         public float duration { get; private set; }
-        public bool isPlaying { get; private set; }
-        internal MovieTexture(string path, byte[] data) { this.path = path; duration = Mp4Length(data); width = 1920; height = 1080; }
-        public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
+        internal MovieTexture(string path, byte[] data) { this.path = path; duration = Mp4Length(data); }
 
         internal static float Mp4Length(byte[] b)
         {
@@ -201,28 +190,14 @@ namespace UnityEngine
         public Texture mainTexture;
         public Color color = Color.white;
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; }
     }
 
     public class Mesh : Object
     {
         Vector3[] verts = new Vector3[0];
-        public Vector2[] uv = new Vector2[0];
         public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
-        public Bounds bounds { get; private set; }
-        public void RecalculateBounds()
-        {
-            if (verts.Length == 0) { bounds = new Bounds(); return; }
-            var min = new Vector3(verts.Min(v => v.x), verts.Min(v => v.y), verts.Min(v => v.z));
-            var max = new Vector3(verts.Max(v => v.x), verts.Max(v => v.y), verts.Max(v => v.z));
-            bounds = new Bounds((min + max) / 2, max - min);
-        }
-    }
-
-    public struct Bounds
-    {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        /// <summary>The project calls it but reads no result.</summary>
+        public void RecalculateBounds() { }
     }
 
     public class MeshFilter : Component
@@ -239,12 +214,11 @@ namespace UnityEngine
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class Font : Object { }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextAlignment { Left, Center, Right }
+    public enum TextAlignment { Left, Center }
 
     /// <summary>Plain text measure shared by GUIText and UI.Text: a character is half the font size
     /// wide, a line 1.15 font sizes high; font size 0 means the default 16.</summary>
@@ -308,5 +282,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }

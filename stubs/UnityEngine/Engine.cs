@@ -17,7 +17,6 @@ namespace UnityEngine
         /// <summary>Every line written through Debug, oldest first.</summary>
         public static readonly List<string> Log = new List<string>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-        internal static bool inGUI;
 
         /// <summary>Clears the scene, time, input and screen, for a fresh start.</summary>
         public static void Reset()
@@ -84,10 +83,8 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Live())
                 if (mb.enabled && mb.started) mb.Call("LateUpdate");
             GUI.drawn.Clear();
-            inGUI = true;
             foreach (MonoBehaviour mb in Live())
                 if (mb.enabled && mb.started) mb.Call("OnGUI");
-            inGUI = false;
             ResumeCoroutines(true);
             foreach (Object o in pendingDestroy.ToList()) o.DestroyNow();
             pendingDestroy.Clear();
@@ -172,7 +169,7 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, F11 = 292 }
+    public enum KeyCode { RightArrow = 275 }
 
     /// <summary>Input fed by Engine's callers: a click or a key given now is seen in the next frame.</summary>
     public static class Input
@@ -205,9 +202,6 @@ namespace UnityEngine
             switch (k)
             {
                 case KeyCode.RightArrow: return "right";
-                case KeyCode.LeftArrow: return "left";
-                case KeyCode.UpArrow: return "up";
-                case KeyCode.DownArrow: return "down";
                 default: return k.ToString().ToLowerInvariant();
             }
         }
@@ -219,24 +213,18 @@ namespace UnityEngine
     public class GUIStyle { }
     public class GUIContent
     {
-        public string text = "";
-        public Texture image;
         public string tooltip = "";
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(Texture image, string tooltip) { this.image = image; this.tooltip = tooltip; }
+        public GUIContent(Texture image, string tooltip) { this.tooltip = tooltip; }
     }
 
     public static class GUI
     {
         /// <summary>The buttons drawn by the last OnGUI: label and rect (y down from the top).</summary>
         public static readonly List<KeyValuePair<string, Rect>> drawn = new List<KeyValuePair<string, Rect>>();
-        public static bool Button(Rect r, string text) { return Button(r, new GUIContent(text)); }
-        public static bool Button(Rect r, GUIContent content, GUIStyle style) { return Button(r, content); }
         /// <summary>True in the frame of a click inside the rect.</summary>
         public static bool Button(Rect r, GUIContent content)
         {
-            drawn.Add(new KeyValuePair<string, Rect>(content.text != "" ? content.text : content.tooltip, r));
+            drawn.Add(new KeyValuePair<string, Rect>(content.tooltip, r));
             if (!Input.GetMouseButtonDown(0)) return false;
             Vector3 m = Input.mousePosition;
             return r.Contains(new Vector2(m.x, Screen.height - m.y));
@@ -253,14 +241,13 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
         /// <summary>The program's folder (the test output folder under dotnet test).</summary>
         public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isPlaying { get { return true; } }
     }
 
     /// <summary>The engine's built-in layers; other names have no layer (-1).</summary>

@@ -63,7 +63,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public static GameObject Find(string name)
         {
@@ -83,15 +82,10 @@ namespace UnityEngine
             if (type == PrimitiveType.Plane)
             {
                 var v = new Vector3[121];
-                var uv = new Vector2[121];
                 for (int i = 0; i <= 10; i++)
                     for (int j = 0; j <= 10; j++)
-                    {
                         v[i * 11 + j] = new Vector3(5f - j, 0, 5f - i);
-                        uv[i * 11 + j] = new Vector2(1f - j / 10f, 1f - i / 10f);
-                    }
                 mesh.vertices = v;
-                mesh.uv = uv;
             }
             g.AddComponent<MeshFilter>().mesh = mesh;
             g.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
@@ -162,8 +156,6 @@ namespace UnityEngine
         }
     }
 
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentT;
@@ -188,7 +180,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position; Quaternion rot = rotation;
@@ -198,18 +189,6 @@ namespace UnityEngine
             if (worldPositionStays) { position = pos; rotation = rot; }
         }
         public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
-
-        /// <summary>A child by name, or by a path of names joined with '/'.</summary>
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                t = t.children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
 
         Vector3 ParentScale() { return parentT == null ? Vector3.one : parentT.lossyScale; }
         public Vector3 lossyScale { get { return Vector3.Scale(ParentScale(), localScale); } }
@@ -226,8 +205,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -236,10 +213,6 @@ namespace UnityEngine
             Vector3 q = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : q.x / s.x, s.y == 0 ? 0 : q.y / s.y, s.z == 0 ? 0 : q.z / s.z);
         }
-        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void LookAt(Vector3 target) { Vector3 d = target - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
-        public void LookAt(Transform target) { LookAt(target.position); }
     }
 
     /// <summary>A transform with the UI layout of a rect: anchored position and size in pixels.</summary>
@@ -247,12 +220,10 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
         internal override void CopyFrom(Transform t)
         {
             base.CopyFrom(t);
-            if (t is RectTransform r) { anchoredPosition = r.anchoredPosition; sizeDelta = r.sizeDelta; anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; }
+            if (t is RectTransform r) { anchoredPosition = r.anchoredPosition; sizeDelta = r.sizeDelta; }
         }
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         internal byte[] data = new byte[0];
         public string text { get { return Loader.Text(data); } }
-        public byte[] bytes { get { return data; } }
     }
 
     internal static class Loader
@@ -143,7 +142,6 @@ namespace UnityEngine
         public byte[] bytes { get; private set; } = new byte[0];
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1; } }
         public override bool keepWaiting { get { return false; } }
         string localPath;
 
@@ -182,8 +180,6 @@ namespace UnityEngine
             if (clip != null) clip.name = Path.GetFileNameWithoutExtension(url);
             return clip;
         }
-        public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
-        public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
         public MovieTexture GetMovieTexture() { return error == null ? new MovieTexture(localPath ?? url, bytes) : null; }
         public AssetBundle assetBundle
         {

@@ -9,8 +9,8 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
+    public enum PrimitiveType { Plane = 4 }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
@@ -36,11 +36,9 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
 
         /// <summary>Marks the object for removal at the end of the frame, as the engine does.</summary>
         public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.pendingDestroy.Add(obj); }
-        public static void Destroy(Object obj, float t) { Destroy(obj); }
         public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) obj.DestroyNow(); }
         public static void DontDestroyOnLoad(Object target) { }
@@ -48,20 +46,6 @@ namespace UnityEngine
         internal virtual void DestroyNow() { destroyed = true; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T o = Instantiate(original);
-            GameObject g = (o as GameObject) ?? (o as Component)?.gameObject;
-            if (g != null) g.transform.SetParent(parent, false);
-            return o;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T o = Instantiate(original);
-            GameObject g = (o as GameObject) ?? (o as Component)?.gameObject;
-            if (g != null) { g.transform.position = position; g.transform.rotation = rotation; }
-            return o;
-        }
         /// <summary>Clones a whole object tree with its components' fields; references inside the
         /// tree point at the clones. Assets (textures, clips, ...) are copied member by member.</summary>
         public static Object Instantiate(Object original)
@@ -93,16 +77,12 @@ namespace UnityEngine
         internal GameObject go;
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return go.GetComponent(t); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public bool CompareTag(string t) { return go.tag == t; }
         internal override void DestroyNow()
         {
             if (destroyed) return;
@@ -176,10 +156,6 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(Coroutine co) { if (co != null) { co.done = true; coroutines.Remove(co); } }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.root == routine).ToList()) StopCoroutine(co);
-        }
         public void StopAllCoroutines() { foreach (Coroutine co in coroutines.ToList()) StopCoroutine(co); }
     }
 }

@@ -3,11 +3,7 @@
 // screen report reads them.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public class Canvas : Behaviour
-    {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-    }
+    public class Canvas : Behaviour { }
 }
 
 namespace UnityEngine.UI
@@ -24,8 +20,6 @@ namespace UnityEngine.UI
         string value = "";
         public string text { get { return value; } set { this.value = value ?? ""; } }
         public int fontSize = 14;
-        public TextAnchor alignment = TextAnchor.UpperLeft;
-        public Font font;
         public float preferredWidth { get { return TextMeasure.Size(value, fontSize).x; } }
         public float preferredHeight { get { return TextMeasure.Size(value, fontSize).y; } }
     }

@@ -4,20 +4,17 @@ using System.IO;
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
-    public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
+    public enum VideoRenderMode { MaterialOverride = 3 }
+    public enum VideoAudioOutputMode { AudioSource = 1 }
 
     public class VideoPlayer : Behaviour
     {
         string u = "";
-        public VideoSource source;
         public VideoRenderMode renderMode;
         public Renderer targetMaterialRenderer;
         public string targetMaterialProperty;
         public VideoAudioOutputMode audioOutputMode;
         public bool playOnAwake = true;
-        public bool isLooping;
         public double time;
         public ushort controlledAudioTrackCount = 1;
         AudioSource target;
@@ -46,8 +43,7 @@ namespace UnityEngine.Video
             if (!playing || !enabled) return;
             time += Time.deltaTime;
             if (time < length) return;
-            if (isLooping) time = 0;
-            else { playing = false; time = 0; }
+            playing = false; time = 0;
         }
     }
 }
