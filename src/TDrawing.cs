@@ -564,10 +564,10 @@ public class TDrawing : MonoBehaviour
         int Y_Percent_Char;
         float Percent_X;
         float Percent_Y;
-        // This reads the raw X and Y, not AnalyzeX and AnalyzeY, so a null argument throws here
-        // even though the empty check above replaced it with "0%".
-        X_Percent_Char = X.IndexOf('%');
-        Y_Percent_Char = Y.IndexOf('%');
+        // The percent sign is looked for in AnalyzeX and AnalyzeY, which hold "0%" for an empty
+        // argument, so a null argument does not throw.
+        X_Percent_Char = AnalyzeX.IndexOf('%');
+        Y_Percent_Char = AnalyzeY.IndexOf('%');
 
         // An empty coordinate, or a percent whose number does not parse, leaves that axis where it
         // is and marks it finished before the loop starts.
@@ -605,6 +605,11 @@ public class TDrawing : MonoBehaviour
             MoveXPixel = Mathf.RoundToInt(SubResultX) / Speed;
             MoveYPixel = Mathf.RoundToInt(SubResultY) / Speed;
         }
+        // A distance that rounds to no whole pixel leaves that axis where it is.
+        if (MoveXPixel == 0)
+            XIsFinished = true;
+        if (MoveYPixel == 0)
+            YIsFinished = true;
 
 		//Check Increase X Point
 		if (ObjectX < ResultX)
@@ -885,10 +890,7 @@ public class TDrawing : MonoBehaviour
 				else
 				{
 					fluctuateValue = fluctuateValue * -1.0f;
-					// Here the loop runs while the target is greater than or equal to the alpha,
-					// but the image branch below stops at equal, so a text fade in takes one more
-					// step than an image.
-					while (transparent >= DrawingText.GetComponent<GUIText>().material.color.a)
+					while (transparent > DrawingText.GetComponent<GUIText>().material.color.a)
 					{
 						DrawingText.GetComponent<GUIText>().material.color = new Color(color.r, color.g, color.b, DrawingText.GetComponent<GUIText>().material.color.a + fluctuateValue);
 						yield return new WaitForSeconds(0.1f);

@@ -84,11 +84,17 @@ public class TLoadTextures : MonoBehaviour {
 				case TFILE_TYPE.URL:
 					StartCoroutine( LoadMovieTextureFromURL( m_filepath ) );
 				break;
+				default:
+					movietextureloaderror = 1;
+				break;
 			}
 		}
-		// Waits until a movie is set; if loading fails the texture stays null and this loop keeps
-		// yielding every frame.
-		while( m_movieTexture == null )
+		else
+		{
+			movietextureloaderror = 1;
+		}
+		// Waits until a movie is set or the load has failed.
+		while( m_movieTexture == null && movietextureloaderror == 0 )
 		{
 			yield return 0;
 		}
@@ -178,11 +184,17 @@ public class TLoadTextures : MonoBehaviour {
 				case TFILE_TYPE.URL:
 					StartCoroutine( LoadImageTextureFromURL( m_filepath ) );
 				break;
+				default:
+					textureloaderror = 1;
+				break;
 			}
 		}
-		// Same wait as for movies: a failed image load leaves m_texture null and this loop never
-		// ends.
-		while( m_texture == null )
+		else
+		{
+			textureloaderror = 1;
+		}
+		// Waits until a texture is set or the load has failed.
+		while( m_texture == null && textureloaderror == 0 )
 		{
 			yield return 0;
 		}
@@ -222,6 +234,7 @@ public class TLoadTextures : MonoBehaviour {
                 texAttempTwo.SetPixels(originalTexture.GetPixels() );
 
                 texAttempTwo.Apply(true);
+				Destroy(originalTexture);
 
 				/* Assign to new texture and return */
 				m_texture = texAttempTwo ;

@@ -42,8 +42,9 @@ public class DrawingTests
             + "drawing:settext(name=t3,text=<border color='#00ff00' width='2'>Edged</border>,x=0%,y=-40%,width=50%,height=10%)\n"
             + "drawing:settext(name=t4,text=A rather long line of words that needs wrapping,width=10%,height=20%,overtext=flowreturn)\n"
             + "drawing:settext(name=t5,text=Short,width=40%,height=10%,overtext=fit)\n"
-            + "drawing:settext(name=t6,text=<font r='0' b='0'>Green</font>)");
-        Engine.Run(7 / 60f);
+            + "drawing:settext(name=t6,text=<font r='0' b='0'>Green</font>)\n"
+            + "drawing:settext(name=t7,text=One<br>Two)\ndrawing:settext(name=t8,text=,overtext=fit)");
+        Engine.Run(9 / 60f);
         Assert.Equal("Hello\nWorld", Text("t1").text);
         Assert.False(Text("t1").enabled);
         teg.playOnelinetvml("drawing:display(name=box,switch=on)");
@@ -68,6 +69,9 @@ public class DrawingTests
         Assert.True(Text("t4").GetScreenRect().width <= 192);
         // fit grows the font until the line fills the box's width.
         Assert.InRange(Text("t5").GetScreenRect().width, 768f - 10, 768f + 10);
+        // A break with no closing tag, and an empty text to fit, set up like the others.
+        Assert.Equal("One\nTwo", Text("t7").text);
+        Assert.Equal("", Text("t8").text);
     }
 
     [Fact]
@@ -128,6 +132,14 @@ public class DrawingTests
         Engine.Run(0.5f);
         Assert.Equal(x, Box("box").ScreenRect().x);
         Assert.True(x > 480 && x < 864, "stopped at " + x);
+
+        // A target less than half a pixel away ends the move at once; a move given no x moves only up or down.
+        teg.playScript(Base + "drawing:move(name=box,x=10.01%,y=20%,speed=1,wait=yes)\nwait(time=0.1)");
+        Engine.Run(0.5f);
+        Assert.Equal(3, teg.getLinenumber());
+        GameObject.FindObjectOfType<TDrawingDB>().Search("box").Move(null, "0%", 0.1f, false);
+        Engine.Run(0.5f);
+        Rect(new Rect(864, 432, 576, 216), Box("box").ScreenRect(), 1f);
     }
 
     [Fact]
@@ -149,6 +161,11 @@ public class DrawingTests
         Assert.Equal(8, teg.getLinenumber());
         Assert.Equal(1f, Box("box").color.a);
         Assert.Equal(1f, Text("t1").material.color.a);
+
+        // A text fading to the opacity it already has lets the script go on.
+        teg.playScript("drawing:settext(name=t9,text=Hi)\ndrawing:fade(name=t9,transparent=100%,speed=1)\nwait(time=0.1)");
+        Engine.Run(0.5f);
+        Assert.Equal(3, teg.getLinenumber());
     }
 
     [Fact]

@@ -101,8 +101,9 @@ public class DrawingAccessories
             {
                                   
                    // Grows the font until the text reaches the box width minus the margin, then
-                   // shrinks it until it is no wider than the box plus the margin.
-                   while(DrawingText.GetComponent<GUIText>().GetScreenRect().width<DrawingInstance.GetComponent<GUITexture>().pixelInset.width-(ShortLineLength))
+                   // shrinks it until it is no wider than the box plus the margin. An empty text
+                   // has no width to grow, so its font is left as it is.
+                   while(DrawingText.GetComponent<GUIText>().text.Length>0 && DrawingText.GetComponent<GUIText>().GetScreenRect().width<DrawingInstance.GetComponent<GUITexture>().pixelInset.width-(ShortLineLength))
                        DrawingText.GetComponent<GUIText>().fontSize++;                   
                    
                        while(DrawingText.GetComponent<GUIText>().GetScreenRect().width>DrawingInstance.GetComponent<GUITexture>().pixelInset.width+(ShortLineLength))
@@ -135,10 +136,8 @@ public class DrawingAccessories
                     }else {
                         
                         FitText += "\n" + OriginalText[j].ToString();
-                        // Clearing the measured text starts a new line, but the overflowing
-                        // character is not added to it, so the next line measures one character
-                        // short.
-                        DrawingText.GetComponent<GUIText>().text = null;              
+                        // The overflowing character starts the measured text of the new line.
+                        DrawingText.GetComponent<GUIText>().text = OriginalText[j].ToString();
                     
                    }
 
@@ -171,7 +170,7 @@ public class DrawingAccessories
                     }else {
                         
                         FitText += "\n" + OriginalText[j].ToString();
-                        DrawingText.GetComponent<GUIText>().text = null;              
+                        DrawingText.GetComponent<GUIText>().text = OriginalText[j].ToString();
                     
                    }
 
@@ -429,8 +428,7 @@ public class DrawingAccessories
                         {
                             float TempNumber = 0;
                             float.TryParse( ValueData ,out TempNumber);
-                            // Unlike the font tag, border channel values are not capped at 1
-                            // before the byte cast.
+                            if (TempNumber > 1) TempNumber = 1;
                             TempNumber= 255.0f* TempNumber /1f;
                             R = (byte)TempNumber;
                             tempColor = new Color32(R, G, B, 255);
@@ -441,6 +439,7 @@ public class DrawingAccessories
                         {
                             float TempNumber = 0;
                             float.TryParse(ValueData, out TempNumber);
+                            if (TempNumber > 1) TempNumber = 1;
                             TempNumber= 255.0f* TempNumber /1.0f;
                             G = (byte)TempNumber;
                             tempColor = new Color32(R, G, B, 255);
@@ -449,6 +448,7 @@ public class DrawingAccessories
                         {
                             float TempNumber = 0;
                             float.TryParse(ValueData, out TempNumber);
+                            if (TempNumber > 1) TempNumber = 1;
                             TempNumber= 255.0f* TempNumber /1f;
                             B = (byte)TempNumber;
                             tempColor = new Color32(R, G, B, 255);
@@ -761,9 +761,7 @@ public class DrawingAccessories
 
 
 			    }
-			    // The loop only runs i = 0, 1 and 2, so this branch is never reached and blue
-			    // stays at 225.
-			    if (i == 3)
+			    if (i == 2)
 			    {
 				    float number = float.Parse(B);
 				    number = 255f * number / 1f;
@@ -804,10 +802,11 @@ public class DrawingAccessories
 				    if ((FoundIndex = TextWithString.IndexOf ("<br>")) != -1) {
 					    TextWithString=TextWithString.Remove (FoundIndex, 4);
 					    TextWithString=TextWithString.Insert (FoundIndex, "\n")  ;
-					    // Each pass expects a matching "</br>" after the "<br>" it just replaced;
-					    // the closing tag is removed outright rather than turned into a newline.
+					    // A matching "</br>", where there is one, is removed outright rather than
+					    // turned into a newline.
 					    FoundIndex = TextWithString.IndexOf("</br>");
-					    TextWithString=TextWithString.Remove (FoundIndex, 5);
+					    if (FoundIndex != -1)
+						    TextWithString=TextWithString.Remove (FoundIndex, 5);
 				    }
 
 			    }
