@@ -233,7 +233,8 @@ public class TtsRTVoice : MonoBehaviour
 				curlev = i;
 			}
 		}
-		voice = ttsvoice[curlev];
+		// With no voices the voice is left as it was.
+		if (ln > 0) voice = ttsvoice[curlev];
 		adjustLipsyncLevel = 1.0f;
 	}
 
@@ -243,7 +244,13 @@ public class TtsRTVoice : MonoBehaviour
 		float prate = 1.0f;
 		if (text == "") return;
 
-		// Each utterance gets its own AudioSource object; Speak_ destroys it when playback ends.
+		// Each utterance gets its own AudioSource object; Speak_ destroys it when playback ends,
+		// and a new utterance ends the one still playing.
+		if (odt != null)
+		{
+			UnityEngine.Object.DestroyImmediate(Source01.clip, false);
+			Destroy(odt);
+		}
 		odt = new GameObject();
 		odt.name = "TTSRtvoice";
 		Source01 = odt.AddComponent<AudioSource>();

@@ -37,11 +37,16 @@ public class ZActorDB : MonoBehaviour {
 
 	public void DeleteAll(){
 	
-		// Walks from the end down, so num drops only while the top entries are type 1 models; a
-		// lower type 1 entry is destroyed but stays in the tables.
+		// Walks from the end down; the entries above a destroyed type 1 model move down one place.
 		for (int i = num; i > 0; i--) {
 			if (typeofactor [i-1] == 1) {
 				Destroy (gameobject [i-1]);
+				for (int k = i; k < num; k++) {
+					cname [k-1] = cname [k];
+					actor [k-1] = actor [k];
+					gameobject [k-1] = gameobject [k];
+					typeofactor [k-1] = typeofactor [k];
+				}
 				num--;
 			}
 		}

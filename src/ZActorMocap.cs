@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections;
 
@@ -265,9 +266,9 @@ public class ZActorMocap : MonoBehaviour {
 					line = line.Substring (pp);
 					line.Trim ();
 					token = line.Split (new char[]{ ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
-					bvhjoint [j].offx = float.Parse (token [1]);
-					bvhjoint [j].offy = float.Parse (token [2]);
-					bvhjoint [j].offz = float.Parse (token [3]);
+					bvhjoint [j].offx = float.Parse (token [1], CultureInfo.InvariantCulture);
+					bvhjoint [j].offy = float.Parse (token [2], CultureInfo.InvariantCulture);
+					bvhjoint [j].offz = float.Parse (token [3], CultureInfo.InvariantCulture);
 
 					//補正
 					if (bvhjoint [j].name == "LeftHip") {
@@ -372,7 +373,7 @@ public class ZActorMocap : MonoBehaviour {
 				} else if (line.IndexOf ("Frame Time:") != -1) {
 					line = line.Substring (11);
 					line.Trim ();
-					((mocapDb)mocapdb [id]).m_FrameTime = float.Parse (line);
+					((mocapDb)mocapdb [id]).m_FrameTime = float.Parse (line, CultureInfo.InvariantCulture);
 
 					bunya = 1;
 					frame = 0;
@@ -399,20 +400,20 @@ public class ZActorMocap : MonoBehaviour {
 								if (bvhjoint [bvhNode].channels [jj] == 0) {
 									// j counts values across the whole frame line, not per joint,
 									// so every channel of every joint must be present in order.
-									mx = float.Parse (token [j])/p;
+									mx = float.Parse (token [j], CultureInfo.InvariantCulture)/p;
 									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].mx = mx;
 								} else if (bvhjoint [bvhNode].channels [jj] == 1) {
-									my = float.Parse (token [j])/p;
+									my = float.Parse (token [j], CultureInfo.InvariantCulture)/p;
 									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].my = my;
 								} else if (bvhjoint [bvhNode].channels [jj] == 2) {
-									mz = float.Parse (token [j])/p;
+									mz = float.Parse (token [j], CultureInfo.InvariantCulture)/p;
 									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].mz = mz;
 								} else if (bvhjoint [bvhNode].channels [jj] == 3) {
-									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].rx = float.Parse (token [j]);
+									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].rx = float.Parse (token [j], CultureInfo.InvariantCulture);
 								} else if (bvhjoint [bvhNode].channels [jj] == 4) {
-									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].ry = float.Parse (token [j]);
+									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].ry = float.Parse (token [j], CultureInfo.InvariantCulture);
 								} else if (bvhjoint [bvhNode].channels [jj] == 5) {
-									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].rz = float.Parse (token [j]);
+									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].rz = float.Parse (token [j], CultureInfo.InvariantCulture);
 								}
 							}
 							j++;

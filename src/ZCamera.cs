@@ -40,12 +40,12 @@ public class ZCamera : MonoBehaviour {
 	
 	public void initialize()
 	{
-		initx = this.transform.position.x;
-		inity = this.transform.position.y;
-		initz = this.transform.position.z;
-		initrx = this.transform.rotation.eulerAngles.x;
-		initry = this.transform.rotation.eulerAngles.y;
-		initrz = this.transform.rotation.eulerAngles.z;
+		initx = this.transform.localPosition.x;
+		inity = this.transform.localPosition.y;
+		initz = this.transform.localPosition.z;
+		initrx = this.transform.localRotation.eulerAngles.x;
+		initry = this.transform.localRotation.eulerAngles.y;
+		initrz = this.transform.localRotation.eulerAngles.z;
 		initf = this.GetComponent<Camera>().fieldOfView;
 
 		reset ();

@@ -47,21 +47,28 @@ public class ZCameraDB : MonoBehaviour {
     }
 
     /// <summary>
-    /// Restores the first camera as active before destroying, so the scene never ends up with no
-    /// enabled camera or listener.
+    /// Turns the current camera off and restores the first camera as active before destroying, so
+    /// the scene ends up with exactly one enabled camera and listener.
     /// </summary>
     public void DeleteAll(){
+        xcamera [idCurrentcamera].GetComponent<Camera> ().enabled = false;
+        xcamera [idCurrentcamera].GetComponent<AudioListener> ().enabled = false;
         firstcamera.GetComponent<Camera> ().enabled = true;
         firstcamera.GetComponent<AudioListener> ().enabled = true;
         idCurrentcamera = firstcameraid;
         // Loop bound is copied because num shrinks inside the loop. Only type 1 (created by
-        // script) cameras are destroyed; the slots are not compacted, so this assumes those
-        // cameras were added after all bound ones.
+        // script) cameras are destroyed; the bound ones move down over them.
         int n = num;
         for (int i = 0; i < n; i++) {
             if (typeofcamera [i] == 1) {
                 Destroy (gameobject [i]);
                 num--;
+            } else {
+                int k = i - (n - num);
+                xname [k] = xname [i];
+                xcamera [k] = xcamera [i];
+                gameobject [k] = gameobject [i];
+                typeofcamera [k] = typeofcamera [i];
             }
         }
     }
@@ -166,6 +173,7 @@ public class ZCameraDB : MonoBehaviour {
         }
         firstcamera.GetComponent<Camera>().enabled = true;
         firstcamera.GetComponent<AudioListener>().enabled = true;
+        idCurrentcamera = firstcameraid;
     }
 
     /// <summary>

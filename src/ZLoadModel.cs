@@ -61,9 +61,9 @@ public class ZLoadModel : MonoBehaviour {
                     // Unload(false) releases the bundle but keeps the loaded asset, so gobj stays
                     // usable.
                     bundle.Unload (false);
-                    www.Dispose ();
                 }
             }
+            www.Dispose ();
         }
         if (gobj == null)
         {

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 #if UNITY_EDITOR
@@ -311,6 +312,12 @@ public class ZParser:MonoBehaviour
             }
         }
 
+        // A known event and command that the spec does not pair make no command.
+        if (indexE == TvmlSpecText.Length)
+        {
+            return null;
+        }
+
         // ここから下は、パラメータを１つ１つ解析します。
 
         if (EventName == "direct" && string.IsNullOrEmpty(tvml) == true)
@@ -375,7 +382,7 @@ public class ZParser:MonoBehaviour
                                     break;
                                 }
                                 float fv;
-                                if (float.TryParse(pval, out fv) == false)
+                                if (float.TryParse(pval, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fv) == false)
                                 {
                                     doit.parameter[n].cval = pval;
                                 }
@@ -430,9 +437,9 @@ public class ZParser:MonoBehaviour
                                 }
                             }
                         }
-                        if (string.IsNullOrEmpty(p00) == false && float.TryParse(p00, out tmpfval) == true)
+                        if (string.IsNullOrEmpty(p00) == false && float.TryParse(p00, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpfval) == true)
                         {
-                            float.TryParse(p00, out doit.parameter[n].fval);
+                            float.TryParse(p00, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doit.parameter[n].fval);
                         }
                     }
 
@@ -507,9 +514,9 @@ public class ZParser:MonoBehaviour
                 doittmpl[indexP].parameter[have].name = s;
                 s = w2[1];
                 //数値
-                if(float.TryParse(s, out tmpfval) == true)
+                if(float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpfval) == true)
                 {
-                    doittmpl[indexP].parameter[have].fval = float.Parse(s);
+                    doittmpl[indexP].parameter[have].fval = float.Parse(s, CultureInfo.InvariantCulture);
                     doittmpl[indexP].parameter[have].type = E_PARSER_PARAMETER_TYPE.EPPT_NUMBER;
                 }
                 else if (s == "*")

@@ -45,10 +45,16 @@ public class ZPropDB : MonoBehaviour {
 		int nn = num;
 		for(int i=0; i<nn; i++) {
 			// Only type 1 props, those created here, are destroyed; type 0 props added from
-			// outside stay.
+			// outside stay, moved down over the destroyed ones.
 			if( typeofprop[i] == 1) {
 				Destroy( gameobject[i] );
 				num --;
+			} else {
+				int k = i - (nn - num);
+				cname[k] = cname[i];
+				prop[k] = prop[i];
+				gameobject[k] = gameobject[i];
+				typeofprop[k] = typeofprop[i];
 			}
 		}
 	}
@@ -152,10 +158,10 @@ public class ZPropDB : MonoBehaviour {
 			// Busy-waits on the main thread for up to 5 s; on timeout or error the plate is
 			// silently left unchanged.
 			while (!www.isDone) {
-				if( Time.realtimeSinceStartup - elapsedTime > 5.0f ) return;
+				if( Time.realtimeSinceStartup - elapsedTime > 5.0f ) { www.Dispose(); return; }
 			}
 
-			if( !string.IsNullOrEmpty (www.error) ) return;
+			if( !string.IsNullOrEmpty (www.error) ) { www.Dispose(); return; }
 			tex1 = www.texture;
 			www.Dispose();
 		}
@@ -204,6 +210,8 @@ public class ZPropDB : MonoBehaviour {
 			resizemeshplane(gameobj, srch/10.0f, srcv/10.0f);
 			gameobj.GetComponent<Renderer>().material.mainTexture = tex2d;
 		}
+		// A downloaded source texture has been copied and is freed; a Resource is left alone.
+		if(pathOrResource != "Resource") Destroy(tex1);
 	}
 
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -97,7 +98,7 @@ public class ZSound : MonoBehaviour {
 		if( fadedend < -80.0f ) fadedend = -80.0f;		// 0.0f or small value
 		fadet = 0.0f;
 		// Progress advances by 1/timer per second; a zero timer makes the step infinite and ends
-		// the fade on the next frame.
+		// the fade on the next frame, at the target level.
 		fadestep = 1.0f/timer;
 		fadeoutmode = false;
 		fadeTHRELEVEL = Mathf.Pow(10.0f, fadeTHREDB/20.0f);	// -30dB linear value
@@ -109,7 +110,7 @@ public class ZSound : MonoBehaviour {
 	
 	void fade_() {
 		if(statusFade) {
-			if( (fadestart>fadeend) && fadeend <= fadeTHRELEVEL ) {	// fade out less than -30db
+			if( (fadestart>fadeend) && fadeend <= fadeTHRELEVEL && fadestart > fadeTHRELEVEL ) {	// fade out less than -30db
 				fadeoutmode = true;
 			}
 			// Linear level where the dB segment ends, the start of the linear tail.
@@ -131,6 +132,8 @@ public class ZSound : MonoBehaviour {
 				}
 				fadet += (float)(fadestep*Time.deltaTime);
 			}else {
+				// The fade ends on its target level.
+				GetComponentInParent<AudioSource>().volume = fadeend;
 				statusFade = false;
 			}
 		}
@@ -147,11 +150,11 @@ public class ZSound : MonoBehaviour {
 		} else if(soundparameter == "bg") {
 			levelf = Mathf.Pow(10.0f, -10.0f/20.0f);
 		} else if((db = soundparameter.IndexOf("dB")) != -1) {
-			levelf = float.Parse(soundparameter.Substring(0, db));
+			levelf = float.Parse(soundparameter.Substring(0, db), CultureInfo.InvariantCulture);
 			levelf = Mathf.Pow(10.0f, levelf/20.0f);
 		} else {
 			// Anything unparsable is treated as silence.
-			if(float.TryParse(soundparameter, out levelf) == false){
+			if(float.TryParse(soundparameter, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out levelf) == false){
 				levelf = 0.0f;
 			}
 		}

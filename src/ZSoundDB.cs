@@ -92,10 +92,10 @@ public class ZSoundDB : MonoBehaviour {
 			float elapsedTime = Time.realtimeSinceStartup;
 			// Busy-waits up to 5 s; on timeout or error the sound stays registered with no clip.
 			while (!www.isDone) {
-				if( Time.realtimeSinceStartup - elapsedTime > 5.0f ) return;
+				if( Time.realtimeSinceStartup - elapsedTime > 5.0f ) { www.Dispose(); return; }
 			}
 
-			if( !string.IsNullOrEmpty (www.error) ) return;
+			if( !string.IsNullOrEmpty (www.error) ) { www.Dispose(); return; }
 			gameobject[pp].GetComponent<AudioSource>().clip = www.GetAudioClip();
 			www.Dispose();
 		}

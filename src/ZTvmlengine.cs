@@ -541,10 +541,10 @@ public class ZTvmlengine : MonoBehaviour
             // Update call.
             while (doit == null)
             {
-                // Running off the end stops playback and clears the wait flag; the script array is
-                // kept, so play() afterwards only sets flags, and sequencer() returns here again
-                // on the next frame.
-                if (linenumber >= tvmlscript.Length)
+                // Running off the end, or having no script yet, stops playback and clears the wait
+                // flag; the script array is kept, so play() afterwards only sets flags, and
+                // sequencer() returns here again on the next frame.
+                if (tvmlscript == null || linenumber >= tvmlscript.Length)
                 {
                     flagplay = false;
                     flagwait = false;

@@ -28,6 +28,16 @@ public class ActorTests
         // The second anna was ignored: one actor of that name, from Resources, placed by the next line.
         Assert.Equal(2, teg.GetComponent<ZActorDB>().num);
         Assert.Equal(new Vector3(1, 0, 0), GameObject.Find("anna").transform.position);
+
+        // An actor added after the loaded ones is kept by a reset, and the loaded ones go.
+        ZActorDB actors = teg.GetComponent<ZActorDB>();
+        GameObject dave = Object.Instantiate(Resources.Load<GameObject>("placeholder"));
+        dave.name = "dave";
+        actors.AddActor(dave, 0);
+        teg.reset();
+        Engine.RunFrame();
+        Assert.Equal(1, actors.num);
+        Assert.Equal(dave, actors.GetGameobjectByName("dave"));
     }
 
     [Fact]

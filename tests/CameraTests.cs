@@ -88,6 +88,30 @@ public class CameraTests
         Engine.RunFrame();
         Scene.Near(new Vector3(12, 1, 0), Cam("cam2").position);
         Assert.Equal(90f, Cam("cam2").eulerAngles.y, 0.01f);
+
+        // Cameras of the scene: the enabled one is current wherever it stands in the table, one on
+        // a rig keeps its place on the rig, and a reset leaves only the first on.
+        teg = Scene.Build(() =>
+        {
+            var rig = new GameObject("rig");
+            rig.transform.position = new Vector3(0, 0, 10);
+            rig.transform.rotation = Quaternion.Euler(0, 90, 0);
+            var c1 = new GameObject("c1") { tag = "tvmlcamera" };
+            c1.AddComponent<Camera>().enabled = false;
+            c1.transform.parent = rig.transform;
+            c1.transform.localPosition = new Vector3(1, 0, 0);
+            new GameObject("c2") { tag = "tvmlcamera" }.AddComponent<Camera>();
+        });
+        Engine.RunFrame();
+        Scene.Near(new Vector3(1, 0, 0), Cam("c1").localPosition);
+        Assert.True(Cam("c2").GetComponent<Camera>().enabled);
+        teg.playOnelinetvml("camera:switch(name=c1)");
+        Assert.True(Cam("c1").GetComponent<Camera>().enabled);
+        Assert.False(Cam("c2").GetComponent<Camera>().enabled);
+        teg.reset();
+        Assert.False(Cam("c1").GetComponent<Camera>().enabled);
+        Assert.False(Cam("c1").GetComponent<AudioListener>().enabled);
+        Assert.True(Cam("c2").GetComponent<Camera>().enabled);
     }
 
     [Fact]

@@ -28,6 +28,17 @@ public class EngineTests
         Engine.Run(1.2f);
         Assert.Equal("after", Scene.Subtitle(teg));
         Assert.False(teg.getStatusPlay());
+
+        // An event and a command that the spec does not pair make no command.
+        Assert.Null(teg.GetComponent<ZParser>().Parser("camera:talk(name=Acam,text=Hi)"));
+        // Decimals in the script and in the spec's defaults are read with a dot, whatever the culture.
+        Scene.InCommaCulture(() =>
+        {
+            teg = Scene.Build();
+            teg.playOnelinetvml("camera:position(name=cam2,x=1.5)");
+            Engine.RunFrame();
+            Scene.Near(new Vector3(1.5f, 1, 3), GameObject.Find("cam2").transform.position);
+        });
     }
 
     [Fact]

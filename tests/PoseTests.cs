@@ -116,6 +116,12 @@ Frame Time: 0.5
         Assert.Equal(10f, frame.node[1].ry);
         Assert.Equal(0.2f, frame.node[0].mx, 4);
         Assert.Equal(1.2f, frame.node[0].my, 4);
+
+        // The file's decimals are read with a dot, whatever the culture.
+        File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "motiondecimal.bvh"), Bvh.Replace("OFFSET 0 -2 1", "OFFSET 0 -2.0 1"));
+        Scene.InCommaCulture(() => teg.playOnelinetvml("character:openmocap(motion=m4,filename=motiondecimal)"));
+        mocap.getMotiondata(mocap.getMocapID("m4"), ref frame, 1.0f, 0, 3, false);
+        Assert.Equal(0.2f, frame.node[0].mx, 4);
     }
 
     [Fact]

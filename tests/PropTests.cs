@@ -33,6 +33,19 @@ public class PropTests
         Engine.RunFrame();
         Assert.Null(GameObject.Find("chair"));
         Assert.NotNull(GameObject.Find("box"));
+
+        // A prop added after a loaded one is kept by a reset, and the loaded one goes.
+        ZPropDB props = teg.GetComponent<ZPropDB>();
+        teg.playOnelinetvml("prop:openmodel(name=chair,filename=placeholder)");
+        Engine.RunFrame();
+        GameObject lamp = GameObject.CreatePrimitive(PrimitiveType.Plane);
+        lamp.name = "lamp";
+        lamp.AddComponent<ZProp>();
+        props.AddProp(lamp);
+        teg.reset();
+        Engine.RunFrame();
+        Assert.Null(props.GetGameobjectByName("chair"));
+        Assert.Equal(lamp, props.GetGameobjectByName("lamp"));
     }
 
     [Fact]
@@ -183,5 +196,12 @@ public class PropTests
         Engine.Run(1.1f);
         Assert.Equal(0f, source.volume, 3);
         Assert.Equal(5, teg.getLinenumber());
+
+        // A fade with no time ends on its level; a level in decibels is read with a dot, whatever the culture.
+        teg.playOnelinetvml("sound:fade(name=tone,level=0.5,speed=0,wait=no)");
+        Engine.Run(2 / 60f);
+        Assert.Equal(0.5f, source.volume, 3);
+        Scene.InCommaCulture(() => teg.playOnelinetvml("sound:level(name=tone,level=-4.5dB)"));
+        Assert.Equal(0.5957f, source.volume, 3);
     }
 }

@@ -35,6 +35,15 @@ static class Scene
         return teg;
     }
 
+    /// <summary>Runs the action under a culture that writes decimals with a comma, then puts the culture back.</summary>
+    public static void InCommaCulture(System.Action action)
+    {
+        System.Globalization.CultureInfo was = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { action(); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = was; }
+    }
+
     public static void Near(Vector3 expected, Vector3 actual, float within = 1e-4f)
     {
         Assert.True((expected - actual).magnitude <= within, "expected " + expected.ToString() + ", got " + actual.ToString());
