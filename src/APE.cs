@@ -146,7 +146,7 @@ public class APE : MonoBehaviour
                                         attrstr = contenttext;
                                     }
                                 }
-                                outputtemplate = new System.Text.RegularExpressions.Regex("<(.*?)>").Replace(outputtemplate, attrstr, 1, pos);
+                                outputtemplate = new System.Text.RegularExpressions.Regex("<(.*?)>").Replace(outputtemplate, attrstr.Replace("$", "$$"), 1, pos);
                             }
                             else
                             {
@@ -164,7 +164,7 @@ public class APE : MonoBehaviour
                                 }
                                 if (got_attr_value)
                                 {
-                                    outputtemplate = new System.Text.RegularExpressions.Regex("<(.*?)>").Replace(outputtemplate, attrstr, 1, pos);
+                                    outputtemplate = new System.Text.RegularExpressions.Regex("<(.*?)>").Replace(outputtemplate, attrstr.Replace("$", "$$"), 1, pos);
                                 }
                                 else
                                 {
@@ -173,7 +173,7 @@ public class APE : MonoBehaviour
                                     {
                                         attrstr = contenttext;
                                     }
-                                    outputtemplate = new System.Text.RegularExpressions.Regex("<(.*?)>").Replace(outputtemplate, attrstr, 1, pos);
+                                    outputtemplate = new System.Text.RegularExpressions.Regex("<(.*?)>").Replace(outputtemplate, attrstr.Replace("$", "$$"), 1, pos);
                                 }
                             }
                         }
@@ -218,10 +218,11 @@ public class APE : MonoBehaviour
         {
             if (UnityEngine.Application.platform == RuntimePlatform.WindowsPlayer || UnityEngine.Application.platform == RuntimePlatform.LinuxPlayer)
             {
-                string fname = path + "\\BROADCAST\\APES\\" + apename + "\\ape.txt";
+                string fname = Path.Combine(path, "BROADCAST", "APES", apename, "ape.txt");
                 StreamReader sr = new StreamReader(fname, new UTF8Encoding());
                 string dirpath = Path.GetDirectoryName(fname);
                 ParseApeTemplate(sr, dirpath);
+                sr.Close();
                 return;
             }
             else if (UnityEngine.Application.platform == RuntimePlatform.Android)

@@ -37,6 +37,7 @@ public class SEC : MonoBehaviour
         WWW www = new WWW(url);
         while (!www.isDone) ;
         string httpdata = www.text;
+        www.Dispose();
         System.Text.RegularExpressions.MatchCollection articles = System.Text.RegularExpressions.Regex.Matches(httpdata, @"<article .*?>(.*?)</article>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         string[] resText = new string[articles.Count];
         string[] hrefs = new string[articles.Count];
@@ -183,7 +184,7 @@ public class SEC : MonoBehaviour
                     apedata = apedata + "<pause>2</pause>\n";
                     apedata = apedata + "<mainimage>" + imageuri + "</mainimage>\n";
                     apedata = apedata + "<superupperrightoff></superupperrightoff>\n";
-                    apedata = apedata + "<superupperright secondline=\"" + titles[h] + "\">Art Guide</superupperright>\n";
+                    apedata = apedata + "<superupperright secondline=\"" + titles[h].Replace("\"", "&quot;") + "\">Art Guide</superupperright>\n";
                     hit_photo = true;
                 }
 
@@ -201,6 +202,7 @@ public class SEC : MonoBehaviour
                 www = new WWW(mainimageuri);
                 while (!www.isDone) ;
                 icons[h] = www.texture;
+                www.Dispose();
             }
             h++;
         }
@@ -222,6 +224,7 @@ public class SEC : MonoBehaviour
         WWW www = new WWW(url);
         while (!www.isDone) ;
         string httpdata = www.text;
+        www.Dispose();
         System.Text.RegularExpressions.MatchCollection articles = System.Text.RegularExpressions.Regex.Matches(httpdata, @"<article .*?>(.*?)</article>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         string[] titles = new string[articles.Count];
         string[] resText = new string[articles.Count];
@@ -281,7 +284,7 @@ public class SEC : MonoBehaviour
                     apedata = apedata + "<pause>2</pause>\n";
                     apedata = apedata + "<mainimage>" + imageuri + "</mainimage>\n";
                     apedata = apedata + "<superupperrightoff></superupperrightoff>\n";
-                    apedata = apedata + "<superupperright secondline=\"" + titles[h] + "\">Blog for ADADA</superupperright>\n";
+                    apedata = apedata + "<superupperright secondline=\"" + titles[h].Replace("\"", "&quot;") + "\">Blog for ADADA</superupperright>\n";
                     hit_photo = true;
                 }
                 else
@@ -294,6 +297,9 @@ public class SEC : MonoBehaviour
                             localtmp = localtmp.Replace(" \u00A0", " ");
                             apedata = apedata + "<talk>" + localtmp + ".</talk>\n";
                         }
+                        // Text after the last period, or a paragraph with none, is a talk of its own.
+                        string rest = contenttext.Substring(contenttext.LastIndexOf('.') + 1).Replace(" \u00A0", " ").Trim();
+                        if (rest != "") apedata = apedata + "<talk>" + rest + "</talk>\n";
                         apedata = apedata + "<mainimageoff></mainimageoff>\n";
                         hit_photo = false;
                     }
@@ -305,6 +311,9 @@ public class SEC : MonoBehaviour
                             localtmp = localtmp.Replace(" \u00A0", " ");
                             apedata = apedata + "<talk>" + localtmp + ".</talk>\n";
                         }
+                        // Text after the last period, or a paragraph with none, is a talk of its own.
+                        string rest = contenttext.Substring(contenttext.LastIndexOf('.') + 1).Replace(" \u00A0", " ").Trim();
+                        if (rest != "") apedata = apedata + "<talk>" + rest + "</talk>\n";
                     }
                 }
             }
@@ -335,6 +344,7 @@ public class SEC : MonoBehaviour
         WWW www = new WWW(url);
         while (!www.isDone);
         string httpdata = www.text;
+        www.Dispose();
         System.Text.RegularExpressions.MatchCollection articles = System.Text.RegularExpressions.Regex.Matches(httpdata, @"<article .*?>(.*?)</article>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         string[] titles = new string[articles.Count];
         string[] resText = new string[articles.Count];
@@ -395,7 +405,7 @@ public class SEC : MonoBehaviour
                     apedata = apedata + "<pause>2</pause>\n";
                     apedata = apedata + "<mainimage>" + imageuri + "</mainimage>\n";
                     apedata = apedata + "<superupperrightoff></superupperrightoff>\n";
-                    apedata = apedata + "<superupperright secondline=\"" + titles[h] + "\">Blog for ADADA</superupperright>\n";
+                    apedata = apedata + "<superupperright secondline=\"" + titles[h].Replace("\"", "&quot;") + "\">TUTブログ</superupperright>\n";
                     hit_photo = true;
                 }
                 else

@@ -37,7 +37,7 @@ public class vizclass : MonoBehaviour
 
 		// The script and any movie paths are resolved against the executable's folder, not the
 		// current directory read above.
-		scriptpath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\";
+		scriptpath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + System.IO.Path.DirectorySeparatorChar;
 		scriptfile = scriptpath + "vizscript.txt";
 		teg.setDataSearchPath(scriptpath);
 		initialize();
@@ -74,14 +74,16 @@ public class vizclass : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
+		// A new resolution takes effect after the frame that asked for it, so the viewport and
+		// button positions are laid out again once the screen's size has changed.
+		if (width != Screen.width || height != Screen.height)
+			initialize();
 		if (Input.GetKeyDown("f11"))
 		{
 			if (Screen.fullScreen)
 			{
 				Screen.SetResolution(800, 450, true);
 				Screen.fullScreen=false;
-				// Recomputed after every resolution change so the viewport and button positions
-				// follow the new size.
 				initialize();
 			}
 			else
@@ -186,11 +188,12 @@ public class vizclass : MonoBehaviour
 		for (int i = 0; i < splittext.Length; i++)
 		{
 			// Only a parenthesised command at the very start of a line counts; the non-greedy
-			// match stops at the first closing parenthesis.
+			// match stops at the first closing parenthesis. The command is trimmed as in the
+			// second pass, so both count the same slides.
 			System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(splittext[i].TrimStart(), @"^\((.*?)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 			if (match.Success)
 			{
-				string cmd = match.Groups[1].Value;
+				string cmd = match.Groups[1].Value.Trim();
 				if ((m = System.Text.RegularExpressions.Regex.Match(cmd, @"^opening image:(.*?)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase)).Success)
 				{
 					titleimage = m.Groups[1].Value.Trim();

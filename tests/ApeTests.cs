@@ -64,7 +64,7 @@ public class ApeTests
         {
             string pic = server.Url + "/pic.png";
             pages["/blog"] = Bytes(Page(server.Url, "h2", "First&#8217;s post", "<p>Hello there. This is the first.</p>\n"
-                + "<p><a href=\"" + pic + "\"><img class=\"x\" src=\"" + server.Url + "/small.png\"></a></p>\n<p>After the picture.</p>\n"));
+                + "<p><a href=\"" + pic + "\"><img class=\"x\" src=\"" + server.Url + "/small.png\"></a></p>\n<p>After the picture.</p>\n<p>Closing words. See you soon</p>\n"));
             pages["/nihongo"] = Bytes(Page(server.Url, "h2", "最初", "<p>こんにちは。元気です。</p>\n"));
             APE.Initialize(Application.dataPath, "");
 
@@ -73,6 +73,8 @@ public class ApeTests
             Assert.Contains("narration:talk(name=narrator,text=\"Next topic is 'First's post'.\",wait=yes)", script);
             Assert.Contains("narration:talk(name=narrator,text=\"Hello there.\",wait=yes)", script);
             Assert.Contains("narration:talk(name=narrator,text=\"After the picture.\",wait=yes)", script);
+            // Text after the last period is spoken too.
+            Assert.Contains("narration:talk(name=narrator,text=\"See you soon\",wait=yes)", script);
             Assert.Contains("drawing:setimage(name=mainimage,filename=" + pic + ",", script);
             Assert.Contains("text=\"Blog for ADADA\"", script);
             Assert.Contains("drawing:delete(name=mainimage)", script);

@@ -13,9 +13,10 @@ public class VizclassTests
     const string Play = "click 920 540\n", Stop = "click 1000 540\n", Outside = "click 100 100\n";
 
     const string Show = "(opening image: title.png)\n(opening music: music.wav)\n(opening title: 1 sec)\n"
-        + "Good evening.\n(image: slide1.png)\nThis is the first slide. (subtitle: The first slide)\n(image169: slide2.png)\nAnd a wide one.\n(pause: 5)\n";
+        + "Good evening.\n(image: slide1.png)\nThis is the first slide. (subtitle: The first slide)\n( image169: slide2.png)\nAnd a wide one.\n(pause: 5)\n";
 
-    /// <summary>Runs the player from the test's folder on this show and input; one report a screen.</summary>
+    /// <summary>Runs the player from the test's folder on this show and input, with no path mapping as on a
+    /// Linux player; one report a screen.</summary>
     static List<string> Run(string show, string input)
     {
         string dir = Application.dataPath;
@@ -24,7 +25,7 @@ public class VizclassTests
         {
             WorkingDirectory = dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
         };
-        start.EnvironmentVariables["MONO_IOMAP"] = "all";
+        start.EnvironmentVariables.Remove("MONO_IOMAP");
         using (Process player = Process.Start(start))
         {
             player.StandardInput.Write(input);
@@ -131,12 +132,14 @@ public class VizclassTests
     [Fact]
     public void F11SwitchesBetweenFullScreenAndAWindow()
     {
-        List<string> screens = Run(Show, "key f11\nscreen\n" + "click 360 225\nwait 0.5\nscreen\nkey f11\nscreen\n");
-        Assert.StartsWith("0.033 s, screen 800x450 window", screens[0]);
+        // The new size takes effect after the frame of the key, and the next frame lays the screen out for it.
+        List<string> screens = Run(Show, "key f11\nwait 0.017\nscreen\n" + "click 360 225\nwait 0.5\nscreen\nkey f11\nwait 0.017\nscreen\n");
+        Assert.StartsWith("0.05 s, screen 800x450 window", screens[0]);
         Assert.Contains("button Play (x 325, y 215, w 70, h 20)", screens[0]);
         Assert.Contains("viewport (x 0, y 0, w 1, h 1)", screens[0]);
         // The Play button at its new place starts the show.
         Assert.Contains("drawing titleimage (x 0, y 0, w 800, h 450)", screens[1]);
         Assert.Contains("screen 1920x1080 full screen", screens[2]);
+        Assert.Contains("drawing titleimage (x 0, y 0, w 1920, h 1080)", screens[2]);
     }
 }

@@ -29,6 +29,7 @@ namespace UnityEngine
             Time.time = 0;
             Input.Clear();
             Input.pending.Clear();
+            Screen.Apply();
             Screen.width = 1920; Screen.height = 1080; Screen.fullScreen = true;
             GUI.drawn.Clear();
         }
@@ -88,6 +89,7 @@ namespace UnityEngine
             ResumeCoroutines(true);
             foreach (Object o in pendingDestroy.ToList()) o.DestroyNow();
             pendingDestroy.Clear();
+            Screen.Apply();
         }
 
         /// <summary>Runs frames for that many seconds of play time.</summary>
@@ -166,7 +168,10 @@ namespace UnityEngine
         public static int width { get; internal set; } = 1920;
         public static int height { get; internal set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        static int[] pending;
+        /// <summary>As in the engine, the new size takes effect when the current frame ends.</summary>
+        public static void SetResolution(int w, int h, bool full) { pending = new[] { w, h }; fullScreen = full; }
+        internal static void Apply() { if (pending != null) { width = pending[0]; height = pending[1]; pending = null; } }
     }
 
     public enum KeyCode { RightArrow = 275 }
