@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using System;
 using System.Diagnostics;
@@ -571,13 +572,13 @@ public class TDrawing : MonoBehaviour
 
         // An empty coordinate, or a percent whose number does not parse, leaves that axis where it
         // is and marks it finished before the loop starts.
-        if (string.IsNullOrEmpty(X) || (X_Percent_Char != -1 && !float.TryParse(X.Substring(0, X_Percent_Char), out Percent_X)))
+        if (string.IsNullOrEmpty(X) || (X_Percent_Char != -1 && !float.TryParse(X.Substring(0, X_Percent_Char), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Percent_X)))
         { 
             SubResultX = 0;
             XIsFinished = true;
         }
 
-        if(string.IsNullOrEmpty(Y) || (Y_Percent_Char != -1 && !float.TryParse(Y.Substring(0, Y_Percent_Char), out Percent_Y)))
+        if(string.IsNullOrEmpty(Y) || (Y_Percent_Char != -1 && !float.TryParse(Y.Substring(0, Y_Percent_Char), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Percent_Y)))
         { 
             SubResultY = 0;
             YIsFinished = true;
@@ -1018,7 +1019,7 @@ public class TDrawing : MonoBehaviour
 		val = p_val;
 
 		float temp = 0;
-		if (!float.TryParse(val, out temp))
+		if (!float.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out temp))
 		{
 			temp = 0;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Video;
@@ -245,16 +246,16 @@ public class ZDrawing : MonoBehaviour {
     }
 
     /// <summary>
-    /// "5%" gives 0.05 and "0.05" is taken as is. float.Parse uses the current culture and throws
-    /// on an empty or non-numeric string.
+    /// "5%" gives 0.05 and "0.05" is taken as is, with a dot as the decimal point whatever the
+    /// culture. float.Parse throws on an empty or non-numeric string.
     /// </summary>
     float calcpercentage(string val){
         float calc = 0;
         int index = val.IndexOf ("%");
         if (index == -1) {
-            calc = float.Parse (val);
+            calc = float.Parse (val, CultureInfo.InvariantCulture);
         } else {
-            calc = float.Parse (val.Remove (index)) / 100f;
+            calc = float.Parse (val.Remove (index), CultureInfo.InvariantCulture) / 100f;
         }
         return calc;
     }

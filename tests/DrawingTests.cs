@@ -31,6 +31,11 @@ public class DrawingTests
         Assert.Equal(1f, Box("corner").transform.position.z);
         Assert.Equal(2f, Box("box").transform.position.z);
         Assert.Contains("drawing box (x 864, y 648, w 576, h 216) rgba(1, 0, 0, 1)", Report.Screen());
+
+        // Decimals are read with a dot, whatever the culture.
+        Scene.InCommaCulture(() => teg.playOnelinetvml("drawing:openbase(name=half,x=0.5%,y=0%,width=10.5%,height=10%,layer=1,color=#ff0000)"));
+        Engine.RunFrame();
+        Assert.Equal(201.6f, Box("half").ScreenRect().width, 1);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 namespace DrawingHelper
@@ -28,10 +29,10 @@ public class DrawingAccessories
 
             // A plain number is read as a percentage too: "50" and "50%" both give half the base
             // size.
-            if(float.TryParse(Width,out ResultWidth)==false)
-                float.TryParse(Width.Substring(0,Width.IndexOf('%')),out ResultWidth);
-            if(float.TryParse(Height,out ResultHeight)==false)
-                float.TryParse(Height.Substring(0,Height.IndexOf('%')),out ResultHeight);
+            if(float.TryParse(Width, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ResultWidth)==false)
+                float.TryParse(Width.Substring(0,Width.IndexOf('%')), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ResultWidth);
+            if(float.TryParse(Height, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ResultHeight)==false)
+                float.TryParse(Height.Substring(0,Height.IndexOf('%')), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ResultHeight);
 
             
             // Zero or negative width yields 0; for example "25%" on a base width of 800 gives 200.
@@ -369,7 +370,7 @@ public class DrawingAccessories
                         else if (keyData == "r")
                         {
                             float TempNumber = 0;
-                            float.TryParse( ValueData ,out TempNumber);
+                            float.TryParse( ValueData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempNumber);
                             // Font r, g and b values are fractions from 0 to 1, capped at 1; for
                             // example 0.5 gives byte 127.
                             if (TempNumber > 1) TempNumber = 1f;
@@ -384,7 +385,7 @@ public class DrawingAccessories
                         else if (keyData == "g")
                         {
                             float TempNumber = 0;
-                            float.TryParse(ValueData, out TempNumber);
+                            float.TryParse(ValueData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempNumber);
                             if (TempNumber > 1) TempNumber = 1;
                             TempNumber = 255f* TempNumber /1f;
                             G = (byte)TempNumber;
@@ -397,7 +398,7 @@ public class DrawingAccessories
                         else if (keyData == "b")
                         {
                             float TempNumber = 0;
-                            float.TryParse(ValueData, out TempNumber);
+                            float.TryParse(ValueData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempNumber);
                             if (TempNumber > 1) TempNumber =1;
                             TempNumber = 255f* TempNumber /1f;
                             B = (byte)TempNumber;
@@ -427,7 +428,7 @@ public class DrawingAccessories
                         if (keyData == "r")
                         {
                             float TempNumber = 0;
-                            float.TryParse( ValueData ,out TempNumber);
+                            float.TryParse( ValueData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempNumber);
                             if (TempNumber > 1) TempNumber = 1;
                             TempNumber= 255.0f* TempNumber /1f;
                             R = (byte)TempNumber;
@@ -438,7 +439,7 @@ public class DrawingAccessories
                         if (keyData == "g")
                         {
                             float TempNumber = 0;
-                            float.TryParse(ValueData, out TempNumber);
+                            float.TryParse(ValueData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempNumber);
                             if (TempNumber > 1) TempNumber = 1;
                             TempNumber= 255.0f* TempNumber /1.0f;
                             G = (byte)TempNumber;
@@ -447,7 +448,7 @@ public class DrawingAccessories
                         if (keyData == "b")
                         {
                             float TempNumber = 0;
-                            float.TryParse(ValueData, out TempNumber);
+                            float.TryParse(ValueData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempNumber);
                             if (TempNumber > 1) TempNumber = 1;
                             TempNumber= 255.0f* TempNumber /1f;
                             B = (byte)TempNumber;
@@ -747,14 +748,14 @@ public class DrawingAccessories
 			    if (i == 0)
 			    {
 
-				    float number = float.Parse(R);
+				    float number = float.Parse(R, CultureInfo.InvariantCulture);
 				    number = 255f * number / 1f;
 				    R1 = (byte)number;
 				    color = new Color32(R1, G1, B1, 225);
 			    }
 			    if (i == 1)
 			    {
-				    float number = float.Parse(G);
+				    float number = float.Parse(G, CultureInfo.InvariantCulture);
 				    number = 255f * number / 1f;
 				    G1 = (byte)number;
 				    color = new Color32(R1, G1, B1, 225);
@@ -763,7 +764,7 @@ public class DrawingAccessories
 			    }
 			    if (i == 2)
 			    {
-				    float number = float.Parse(B);
+				    float number = float.Parse(B, CultureInfo.InvariantCulture);
 				    number = 255f * number / 1f;
 				    B1 = (byte)number;
 				    color = new Color32(R1, G1, B1, 225);
@@ -973,7 +974,7 @@ public class DrawingAccessories
                     // "%" alone means 100% opacity; "40%" gives alpha 0.4, and a value without '%'
                     // gives full opacity.
                     if (string.IsNullOrEmpty(Halftone))Halftone = "100";
-                    float.TryParse(Halftone, out Number);
+                    float.TryParse(Halftone, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Number);
                     ColorWithTone.a = 1.0f * Number / 100;
 
                 }
@@ -1005,7 +1006,7 @@ public class DrawingAccessories
 		    float TempResult;
 		    float BaseXCenter = BaseX + BaseWidth / 2.0f;
 		    float BaseYCenter = BaseY + BaseHeight / 2.0f;
-		    if (X.IndexOf('%') != -1 && float.TryParse(X.Substring(0, X.IndexOf('%')), out TempResult))
+		    if (X.IndexOf('%') != -1 && float.TryParse(X.Substring(0, X.IndexOf('%')), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
 		    {
 			    if (TempResult == 0.0f)
 				    ResultX = BaseXCenter;
@@ -1025,7 +1026,7 @@ public class DrawingAccessories
 
 		    }
 		    else
-			    if (float.TryParse(X, out TempResult))
+			    if (float.TryParse(X, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
 		    {
 			    if (TempResult == 0.0f)
 				    ResultX = BaseXCenter;
@@ -1042,7 +1043,7 @@ public class DrawingAccessories
 		    }
 		    else
 			    ResultX = BaseXCenter;
-		    if (Y.IndexOf('%') != -1 && float.TryParse(Y.Substring(0, Y.IndexOf('%')), out TempResult))
+		    if (Y.IndexOf('%') != -1 && float.TryParse(Y.Substring(0, Y.IndexOf('%')), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
 		    {
 			    if (TempResult == 0.0f)
 			    {
@@ -1059,7 +1060,7 @@ public class DrawingAccessories
 				    ResultY = BaseYCenter - ResultY;
 		    }
 		    else
-			    if (float.TryParse(Y, out TempResult))
+			    if (float.TryParse(Y, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
 		    {
 			    if (TempResult == 0.0f)
 			    {
@@ -1097,7 +1098,7 @@ public class DrawingAccessories
             float TempResult;
             float BaseXCenter = BaseWidth / 2.0f;
             float BaseYCenter = BaseHeight / 2.0f;
-            if (X.IndexOf('%') != -1 && float.TryParse(X.Substring(0, X.IndexOf('%')), out TempResult))
+            if (X.IndexOf('%') != -1 && float.TryParse(X.Substring(0, X.IndexOf('%')), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
             {
                 if (TempResult == 0.0f)
                     ResultX = BaseWidth / 2.0f;
@@ -1115,7 +1116,7 @@ public class DrawingAccessories
 
             }
             else
-                if (float.TryParse(X, out TempResult))
+                if (float.TryParse(X, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
             {
                 if (TempResult == 0.0f)
                     ResultX = BaseWidth / 2.0f;
@@ -1132,7 +1133,7 @@ public class DrawingAccessories
             }
             else
                 ResultX = BaseXCenter;
-            if (Y.IndexOf('%') != -1 && float.TryParse(Y.Substring(0, Y.IndexOf('%')), out TempResult))
+            if (Y.IndexOf('%') != -1 && float.TryParse(Y.Substring(0, Y.IndexOf('%')), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
             {
                 if (TempResult == 0.0f)
                 {
@@ -1147,7 +1148,7 @@ public class DrawingAccessories
                     ResultY = BaseYCenter - ResultY;
             }
             else
-                if (float.TryParse(Y, out TempResult))
+                if (float.TryParse(Y, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out TempResult))
             {
                 if (TempResult == 0.0f)
                 {
