@@ -129,7 +129,7 @@ public class ZActorDB : MonoBehaviour {
 
 		// A copy of the loaded prefab is registered, not the prefab itself; type 1 marks it for
 		// removal by DeleteAll.
-		GameObject ga = Instantiate (prefab) as GameObject;
+		GameObject ga = Instantiate (prefab);
 
 		ga.name = name;
 		AddActor (ga, 1);

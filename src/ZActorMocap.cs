@@ -451,7 +451,7 @@ public class ZActorMocap : MonoBehaviour {
 
 		// Elapsed time in frame units: t=0.25 with FrameTime 0.1 gives ff=2.5, so k=from+2 and the
 		// blend weight f0 is 0.5.
-		ff = (float)(t / db.m_FrameTime);
+		ff = t / db.m_FrameTime;
 
 		k = (int)ff + from;
 		kkk = to;
@@ -488,7 +488,7 @@ public class ZActorMocap : MonoBehaviour {
 
 		//キーフレームの途中（広い領域で補間している）
 
-		f0 = (float)(ff) + from - k;
+		f0 = ff + from - k;
 		f1 = 1.0f - f0;
 
 		mdat.node [0].mx = f1 * db.m_pData [k].node[0].mx + f0 * db.m_pData [kk].node[0].mx - ox;

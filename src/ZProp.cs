@@ -158,18 +158,18 @@ public class ZProp : MonoBehaviour {
 		diffrz = rz-propdata.rz;
 		// A positive value means this axis got farther from the target than last frame, i.e. it
 		// overshot.
-		diff2x = (float)System.Math.Abs(diffx)-prediffx;
-		diff2y = (float)System.Math.Abs(diffy)-prediffy;
-		diff2z = (float)System.Math.Abs(diffz)-prediffz;
-		diff2rx = (float)System.Math.Abs(diffrx)-prediffrx;
-		diff2ry = (float)System.Math.Abs(diffry)-prediffry;
-		diff2rz = (float)System.Math.Abs(diffrz)-prediffrz;
-		prediffx = (float)System.Math.Abs(diffx);
-		prediffy = (float)System.Math.Abs(diffy);
-		prediffz = (float)System.Math.Abs(diffz);
-		prediffrx = (float)System.Math.Abs(diffrx);
-		prediffry = (float)System.Math.Abs(diffry);
-		prediffrz = (float)System.Math.Abs(diffrz);
+		diff2x = System.Math.Abs(diffx)-prediffx;
+		diff2y = System.Math.Abs(diffy)-prediffy;
+		diff2z = System.Math.Abs(diffz)-prediffz;
+		diff2rx = System.Math.Abs(diffrx)-prediffrx;
+		diff2ry = System.Math.Abs(diffry)-prediffry;
+		diff2rz = System.Math.Abs(diffrz)-prediffrz;
+		prediffx = System.Math.Abs(diffx);
+		prediffy = System.Math.Abs(diffy);
+		prediffz = System.Math.Abs(diffz);
+		prediffrx = System.Math.Abs(diffrx);
+		prediffry = System.Math.Abs(diffry);
+		prediffrz = System.Math.Abs(diffrz);
 
 		// Axes flagged as arrived on an earlier frame are pinned to the target so the ongoing step
 		// cannot push them past it.
@@ -194,22 +194,22 @@ public class ZProp : MonoBehaviour {
 
 		// An axis within one step of its target counts as arrived; an axis with zero distance has
 		// a zero step and arrives at once.
-		if((float)System.Math.Abs(diffx) <= (float)System.Math.Abs(udifx*vrate)) {
+		if(System.Math.Abs(diffx) <= System.Math.Abs(udifx*vrate)) {
 			flagxx = 1;
 		}
-		if((float)System.Math.Abs(diffy) <= (float)System.Math.Abs(udify*vrate)) {
+		if(System.Math.Abs(diffy) <= System.Math.Abs(udify*vrate)) {
 			flagyy = 1;
 		}
-		if((float)System.Math.Abs(diffz) <= (float)System.Math.Abs(udifz*vrate)) {
+		if(System.Math.Abs(diffz) <= System.Math.Abs(udifz*vrate)) {
 			flagzz = 1;
 		}
-		if((float)System.Math.Abs(diffrx) <= (float)System.Math.Abs(udifrx*vrate)) {
+		if(System.Math.Abs(diffrx) <= System.Math.Abs(udifrx*vrate)) {
 			flagrxx = 1;
 		}
-		if((float)System.Math.Abs(diffry) <= (float)System.Math.Abs(udifry*vrate)) {
+		if(System.Math.Abs(diffry) <= System.Math.Abs(udifry*vrate)) {
 			flagryy = 1;
 		}
-		if((float)System.Math.Abs(diffrz) <= (float)System.Math.Abs(udifrz*vrate)) {
+		if(System.Math.Abs(diffrz) <= System.Math.Abs(udifrz*vrate)) {
 			flagrzz = 1;
 		}
 		if(diff2x > 0.0f) {

@@ -119,7 +119,7 @@ public class ZPropDB : MonoBehaviour {
 			yield return null;
 		}
 		// The loaded prefab is cloned, so the loader's copy is never placed in the scene itself.
-		GameObject gameobj = (GameObject)Instantiate(prefab);
+		GameObject gameobj = Instantiate(prefab);
 		gameobj.name = name;
 		gameobj.tag = "tvmlprop";
 		if(gameobj.GetComponent<ZProp>() == null) {

@@ -130,7 +130,7 @@ public class ZSound : MonoBehaviour {
 					fadedlevel = Mathf.Lerp(fadedstart, fadedend, fadet);
 					GetComponentInParent<AudioSource>().volume = Mathf.Pow(10.0f, fadedlevel/20.0f);
 				}
-				fadet += (float)(fadestep*Time.deltaTime);
+				fadet += fadestep*Time.deltaTime;
 			}else {
 				// The fade ends on its target level.
 				GetComponentInParent<AudioSource>().volume = fadeend;
