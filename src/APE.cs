@@ -67,8 +67,6 @@ public class APE : MonoBehaviour
             {
                 foreach (XmlNode attr in xn.Attributes)
                 {
-                    string name = attr.Name;
-                    string val = attr.Value;
                     if (attr.Name == "ape")
                     {
                         apename = attr.Value;

@@ -279,7 +279,6 @@ public class SEC : MonoBehaviour
                 System.Text.RegularExpressions.Match match4 = System.Text.RegularExpressions.Regex.Match(contenttext, @"<a href=.*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 if (match4.Success)
                 {
-                    string linktext = match4.Groups[1].Value;
                     string imageuri = System.Text.RegularExpressions.Regex.Match(contenttext, @"<a href=""(.*?)""><img .*?src=""(.*?)""", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
                     apedata = apedata + "<pause>2</pause>\n";
                     apedata = apedata + "<mainimage>" + imageuri + "</mainimage>\n";
@@ -400,7 +399,6 @@ public class SEC : MonoBehaviour
                 System.Text.RegularExpressions.Match match4 = System.Text.RegularExpressions.Regex.Match(contenttext, @"<a href=.*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 if (match4.Success)
                 {
-                    string linktext = match4.Groups[1].Value;
                     string imageuri = System.Text.RegularExpressions.Regex.Match(contenttext, @"<a href=""(.*?)""><img .*?src=""(.*?)""", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
                     apedata = apedata + "<pause>2</pause>\n";
                     apedata = apedata + "<mainimage>" + imageuri + "</mainimage>\n";

@@ -839,7 +839,6 @@ public class TDrawing : MonoBehaviour
 	public IEnumerator FadeObject(String Transparent, float Speed, bool SkipScript)
 	{
 		float transparent = ParseFloat(Transparent);
-		float speed = Speed;
 		// The target is a percentage of opacity, so "50%" becomes an alpha of 0.5.
 		transparent = transparent / 100.0f;
 
@@ -869,13 +868,13 @@ public class TDrawing : MonoBehaviour
 
 			//if fadetime > 0 Fade with Benel
 			//if fadetime == 0 Fade without Benel
-			if (speed > 0)
+			if (Speed > 0)
 			{
 				//Get Fluctuating Value
 				float fluctuateValue;
 				// The alpha changes in steps every 0.1 seconds, so speed is roughly the fade time
 				// in seconds: going from 1.0 to 0.0 at speed 2 moves 0.05 per step over 20 steps.
-				fluctuateValue = ((ColorDiff / speed) / 10);
+				fluctuateValue = ((ColorDiff / Speed) / 10);
 
 				if (ColorDiff > 0)
 				{
@@ -900,7 +899,7 @@ public class TDrawing : MonoBehaviour
 				// The last step may pass the target, so the fade ends on it.
 				DrawingText.GetComponent<GUIText>().material.color = new Color(color.r, color.g, color.b, transparent);
 			}
-			else if (speed == 0 || !SkipScript)
+			else if (Speed == 0 || !SkipScript)
 			{
 				DrawingText.GetComponent<GUIText>().material.color = new Color(color.r, color.g, color.b, transparent);
 			}
@@ -915,11 +914,11 @@ public class TDrawing : MonoBehaviour
 
 			//if fadetime > 0 Fade with Benel
 			//if fadetime == 0 Fade without Benel
-			if (speed > 0)
+			if (Speed > 0)
 			{
 				//Get Fluctuating Value
 				float fluctuateValue;
-				fluctuateValue = ((ColorDiff / speed) / 10);
+				fluctuateValue = ((ColorDiff / Speed) / 10);
 
 				if (ColorDiff > 0)
 				{
@@ -940,7 +939,7 @@ public class TDrawing : MonoBehaviour
 				}
 				DrawingInstance.GetComponent<GUITexture>().color = new Color(color.r, color.g, color.b, transparent);
 			}
-			else if (speed == 0 || !SkipScript)
+			else if (Speed == 0 || !SkipScript)
 			{
 				DrawingInstance.GetComponent<GUITexture>().color = new Color(color.r, color.g, color.b, transparent);
 			}

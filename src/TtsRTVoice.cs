@@ -176,10 +176,9 @@ public class TtsRTVoice : MonoBehaviour
 		currpitch = pitch;
 		currvolume = volume;
 
-		string[] voicetypes = new string[10];
 		// Voice type is a comma list such as "ja, female"; a later item of the same kind overrides
 		// an earlier one.
-		voicetypes = voicetype.Split(new Char[] { ',' });
+		string[] voicetypes = voicetype.Split(new Char[] { ',' });
 
 		int typeln = voicetypes.Length;
 		int ttstype;

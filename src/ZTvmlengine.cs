@@ -747,11 +747,10 @@ public class ZTvmlengine : MonoBehaviour
                 // speech unless the script gives a caption.
                 if (caption == "")
                     caption = text;
-                bool wait = doit.wait;
                 actor.Talk(text, speed);
                 // The wait flag is set after Talk starts, so the state Talk sets up is checked
                 // from the same frame on.
-                actor.manmove.talk.wait = wait;
+                actor.manmove.talk.wait = doit.wait;
                 if (captiononoff)
                     drawing.Subtitle(caption);
                 return;
@@ -1003,7 +1002,6 @@ public class ZTvmlengine : MonoBehaviour
                 float speed = getParameter(doit, "speed").fval;
                 string type = getParameter(doit, "type").cval;
                 string track = getParameter(doit, "track").cval;
-                bool wait = doit.wait;
                 GameObject targetobj = null;
                 if (target == "camera")
                 {
@@ -1036,7 +1034,7 @@ public class ZTvmlengine : MonoBehaviour
                 look.speed = speed;
                 look.type = type;
                 look.track = tracking;
-                actor.manmove.look.wait = wait;
+                actor.manmove.look.wait = doit.wait;
                 actor.Look(targetobj, look);
                 return;
             }
@@ -1059,12 +1057,11 @@ public class ZTvmlengine : MonoBehaviour
                 float speed = getParameter(doit, "speed").fval;
                 string type = getParameter(doit, "type").cval;
                 string mode = getParameter(doit, "mode").cval;
-                bool wait = doit.wait;
                 SGaze gaze = default(SGaze);
                 gaze.speed = speed;
                 gaze.type = type;
                 gaze.mode = mode;
-                actor.manmove.gaze.wait = wait;
+                actor.manmove.gaze.wait = doit.wait;
                 actor.Gaze(rx, ry, rz, gaze);
                 return;
             }
@@ -1318,9 +1315,8 @@ public class ZTvmlengine : MonoBehaviour
                 float speed = getParameter(doit, "speed").pis == 0 ? getParameter(doit, "speed").fval : -1f;
                 if (caption == "")
                     caption = text;
-                bool wait = doit.wait;
                 narrator.Talk(text, speed);
-                narrator.wait = wait;
+                narrator.wait = doit.wait;
                 if (captiononoff)
                     drawing.Subtitle(caption);
                 return;
@@ -1383,8 +1379,7 @@ public class ZTvmlengine : MonoBehaviour
                 float vangle = getParameter(doit, "vangle").fval;
                 float speed = getParameter(doit, "speed").fval;
                 string type = getParameter(doit, "type").cval;
-                bool wait = doit.wait;
-                camera.cammove.move.wait = wait;
+                camera.cammove.move.wait = doit.wait;
                 camera.Move(x, y, z, rx, ry, rz, vangle, speed, type);
                 return;
             }
@@ -1479,8 +1474,7 @@ public class ZTvmlengine : MonoBehaviour
                 float ry = getParameter(doit, "ry").fval;
                 float rz = getParameter(doit, "rz").fval;
                 float speed = getParameter(doit, "speed").fval;
-                bool wait = doit.wait;
-                prop.propmove.move.wait = wait;
+                prop.propmove.move.wait = doit.wait;
                 prop.Move(x, y, z, rx, ry, rz, speed);
                 return;
             }
@@ -1621,8 +1615,7 @@ public class ZTvmlengine : MonoBehaviour
             {
                 if (movie == null)
                     return;
-                bool wait = doit.wait;
-                movie.waitPlay = wait;
+                movie.waitPlay = doit.wait;
                 movie.Play();
                 return;
             }
@@ -1727,7 +1720,6 @@ public class ZTvmlengine : MonoBehaviour
                 string x = getParameter(doit, "x").cval;
                 string y = getParameter(doit, "y").cval;
                 float speed = getParameter(doit, "speed").fval;
-                bool wait = doit.wait;
                 item = Tdrawingdb.Search(name);
                 // Move and stop also check that the found item's Name matches exactly; display,
                 // fade and delete use whatever Search returns.
@@ -1736,7 +1728,7 @@ public class ZTvmlengine : MonoBehaviour
                     item.Move(x, y, speed, false);
                     // The wait flag is set after the move starts, so waiting() sees the move from
                     // this frame on.
-                    item.setMoveAsync(wait);
+                    item.setMoveAsync(doit.wait);
                 }
             }
 
@@ -1801,8 +1793,7 @@ public class ZTvmlengine : MonoBehaviour
             {
                 if (sound == null)
                     return;
-                bool wait = doit.wait;
-                sound.waitPlay = wait;
+                sound.waitPlay = doit.wait;
                 sound.Play();
                 return;
             }
@@ -1846,8 +1837,7 @@ public class ZTvmlengine : MonoBehaviour
                     return;
                 string level = getParameter(doit, "level").cval;
                 float speed = getParameter(doit, "speed").fval;
-                bool wait = doit.wait;
-                sound.waitFade = wait;
+                sound.waitFade = doit.wait;
                 sound.Fade(level, speed);
                 return;
             }
