@@ -44,7 +44,7 @@ public class ZActorMocap : MonoBehaviour {
 		bvhjoint = new BvhJoint[50];
 		// BvhJoint elements exist once the array is made, so only the channel arrays need
 		// allocating here.
-		for(int j=0;j<50;j++){
+		for(int j=0;j<bvhjoint.Length;j++){
 			bvhjoint [j].channels = new int[6];
 		}
 
@@ -176,9 +176,9 @@ public class ZActorMocap : MonoBehaviour {
 		db.m_FrameTime = 0.0f;
 
 		db.m_pData = new ManData[f];
-		// Fifty node slots per frame, matching the bvhjoint table size.
+		// One node slot per frame for each entry of the bvhjoint table.
 		for (int i = 0; i < f; i++) {
-			db.m_pData [i].node = new Node[50];
+			db.m_pData [i].node = new Node[bvhjoint.Length];
 		}
 
 		mocapdb.Add (db);

@@ -740,9 +740,10 @@ public class ZTvmlengine : MonoBehaviour
                     return;
                 string text = getParameter(doit, "text").cval;
                 string caption = getParameter(doit, "caption").cval;
-                // A speed the script gives (pis 0) is used as given; otherwise -1 is passed, which
+                // A speed the script gives (EPPI_SPECIFIED) is used as given; otherwise -1 is passed, which
                 // Talk gets as the marker for no speed given.
-                float speed = getParameter(doit, "speed").pis == 0 ? getParameter(doit, "speed").fval : -1f;
+                float speed = getParameter(doit, "speed").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED
+                    ? getParameter(doit, "speed").fval : -1f;
                 // An empty caption falls back to the spoken text, so the subtitle matches the
                 // speech unless the script gives a caption.
                 if (caption == "")
@@ -831,18 +832,18 @@ public class ZTvmlengine : MonoBehaviour
                 float armswing = getParameter(doit, "armswing").fval;
                 float waistlevel = getParameter(doit, "waistlevel").fval;
                 actor.manmove.walk.wait = doit.wait;
-                // Here pis nonzero means the parameter was not given, so each default flag tells
-                // Walk to use its own value in place of the parsed number.
-                bool defaultstride = getParameter(doit, "stride").pis != 0;
-                bool defaultraise = getParameter(doit, "raise").pis != 0;
-                bool defaultupdown = getParameter(doit, "updown").pis != 0;
-                bool defaultbodyswing = getParameter(doit, "bodyswing").pis != 0;
-                bool defaultarmswing = getParameter(doit, "armswing").pis != 0;
-                bool defaultheadswing = getParameter(doit, "headswing").pis != 0;
-                bool defaultwaistlevel = getParameter(doit, "waistlevel").pis != 0;
+                // Here any pis but EPPI_SPECIFIED means the parameter was not given, so each
+                // default flag tells Walk to use its own value in place of the parsed number.
+                bool defaultstride = getParameter(doit, "stride").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultraise = getParameter(doit, "raise").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultupdown = getParameter(doit, "updown").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultbodyswing = getParameter(doit, "bodyswing").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultarmswing = getParameter(doit, "armswing").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultheadswing = getParameter(doit, "headswing").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultwaistlevel = getParameter(doit, "waistlevel").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
                 // A given step count selects the step-count overload; otherwise the walk goes to
                 // the x/z target.
-                if (getParameter(doit, "step").pis == 0)
+                if (getParameter(doit, "step").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED)
                 {
                     actor.Walk(step, speed, stride, raise, updown, bodyswing, armswing, headswing, waistlevel,
                         defaultstride, defaultraise, defaultupdown, defaultbodyswing, defaultarmswing, defaultheadswing, defaultwaistlevel);
@@ -876,12 +877,12 @@ public class ZTvmlengine : MonoBehaviour
                 float armswing = getParameter(doit, "armswing").fval;
                 float waistlevel = getParameter(doit, "waistlevel").fval;
                 actor.manmove.step.wait = doit.wait;
-                bool defaultraise = getParameter(doit, "raise").pis != 0;
-                bool defaultupdown = getParameter(doit, "updown").pis != 0;
-                bool defaultbodyswing = getParameter(doit, "bodyswing").pis != 0;
-                bool defaultarmswing = getParameter(doit, "armswing").pis != 0;
-                bool defaultheadswing = getParameter(doit, "headswing").pis != 0;
-                bool defaultwaistlevel = getParameter(doit, "waistlevel").pis != 0;
+                bool defaultraise = getParameter(doit, "raise").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultupdown = getParameter(doit, "updown").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultbodyswing = getParameter(doit, "bodyswing").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultarmswing = getParameter(doit, "armswing").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultheadswing = getParameter(doit, "headswing").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaultwaistlevel = getParameter(doit, "waistlevel").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
                 // Step is always passed 0 for y, so a step stays on the x/z plane.
                 actor.Step(x, 0f, z, speed, raise, type, updown, bodyswing, armswing, headswing, waistlevel,
                     defaultraise, defaultupdown, defaultbodyswing, defaultarmswing, defaultheadswing, defaultwaistlevel);
@@ -920,8 +921,8 @@ public class ZTvmlengine : MonoBehaviour
                 float speed = getParameter(doit, "speed").fval;
                 float hiplevel = getParameter(doit, "hiplevel").fval;
                 float hipposition = getParameter(doit, "hipposition").fval;
-                bool defaulthiplevel = getParameter(doit, "hiplevel").pis != 0;
-                bool defaulthipposition = getParameter(doit, "hipposition").pis != 0;
+                bool defaulthiplevel = getParameter(doit, "hiplevel").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
+                bool defaulthipposition = getParameter(doit, "hipposition").pis != E_PARSER_PARAMETER_IS.EPPI_SPECIFIED;
                 actor.manmove.sit.wait = doit.wait;
                 actor.Sit(speed, hiplevel, hipposition, defaulthiplevel, defaulthipposition);
                 return;
@@ -1312,7 +1313,8 @@ public class ZTvmlengine : MonoBehaviour
                     return;
                 string text = getParameter(doit, "text").cval;
                 string caption = getParameter(doit, "caption").cval;
-                float speed = getParameter(doit, "speed").pis == 0 ? getParameter(doit, "speed").fval : -1f;
+                float speed = getParameter(doit, "speed").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED
+                    ? getParameter(doit, "speed").fval : -1f;
                 if (caption == "")
                     caption = text;
                 narrator.Talk(text, speed);
@@ -1422,8 +1424,12 @@ public class ZTvmlengine : MonoBehaviour
                 // If any offset value is given, all six values are passed, and the ones left out
                 // carry whatever fval the parser set; only when none are given does the no-value
                 // overload run.
-                if (getParameter(doit, "x").pis == 0 || getParameter(doit, "y").pis == 0 || getParameter(doit, "z").pis == 0
-                    || getParameter(doit, "rx").pis == 0 || getParameter(doit, "ry").pis == 0 || getParameter(doit, "rz").pis == 0)
+                if (getParameter(doit, "x").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED
+                    || getParameter(doit, "y").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED
+                    || getParameter(doit, "z").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED
+                    || getParameter(doit, "rx").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED
+                    || getParameter(doit, "ry").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED
+                    || getParameter(doit, "rz").pis == E_PARSER_PARAMETER_IS.EPPI_SPECIFIED)
                 {
                     camera.relativeoffset(on, x, y, z, rx, ry, rz);
                     return;
