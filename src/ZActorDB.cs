@@ -105,14 +105,14 @@ public class ZActorDB : MonoBehaviour {
 
 		GameObject prefab= null;
 
-		string path="";
-		string fname="";
+		string filetype="";
+		string datatype="";
 
-		// FileCheck splits filename into path and fname and returns the location handed to the
-		// loader.
-		string path_to_go = ZUtil.FileCheck (filename, ref path, ref fname);
+		// FileCheck sorts filename into its file type and data type and returns the location
+		// handed to the loader.
+		string datapath = ZUtil.FileCheck (filename, ref filetype, ref datatype);
 
-		StartCoroutine (zloadmodel.LoadModel (path_to_go,fname,assetname));
+		StartCoroutine (zloadmodel.LoadModel (datapath,datatype,assetname));
 
 		// Polls once per frame until the loader yields a prefab; a nonzero error clears the busy
 		// flag and gives up without registering.

@@ -79,10 +79,10 @@ public class ZMovieDB : MonoBehaviour {
         VideoPlayer movieplayer = gameobject[movieid].GetComponent<VideoPlayer>();
         AudioSource moviesource = gameobject[movieid].GetComponent<AudioSource>();
 
-        String filepath = "";
-        String extension = "";
+        String filetype = "";
+        String datatype = "";
         String fileurl = "";
-        fileurl = ZUtil.FileCheck (filename, ref filepath, ref extension);
+        fileurl = ZUtil.FileCheck (filename, ref filetype, ref datatype);
 
         movieplayer.playOnAwake = false;
         movieplayer.url = fileurl;

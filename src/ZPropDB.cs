@@ -105,10 +105,10 @@ public class ZPropDB : MonoBehaviour {
 	
 	IEnumerator Openmodel_(string name, string filename, string assetname) {
 		GameObject prefab = null;
-		string resolvedpath = "";
-		string pathOrResource = "";
-		string fname = ZUtil.FileCheck(filename, ref resolvedpath, ref pathOrResource);
-		StartCoroutine(zloadmodel.LoadModel(fname, pathOrResource, assetname));
+		string filetype = "";
+		string datatype = "";
+		string datapath = ZUtil.FileCheck(filename, ref filetype, ref datatype);
+		StartCoroutine(zloadmodel.LoadModel(datapath, datatype, assetname));
 		// Polls the loader once per frame until it yields a prefab or reports a non-zero error.
 		while(prefab == null) {
 			if(zloadmodel.getError() != 0) {
@@ -145,14 +145,14 @@ public class ZPropDB : MonoBehaviour {
 	public void OpenImagePlate(string name, string filename, float hsize, float vsize, string aspect) {
 		Texture2D tex2d = null;
 		Texture2D tex1 = null;
-		string resolvedpath = "";
-		string pathOrResource = "";
-		string fname = ZUtil.FileCheck(filename, ref resolvedpath, ref pathOrResource);
-		if(pathOrResource == "Resource") {
-			tex1 = Resources.Load<Texture2D>(fname);
+		string filetype = "";
+		string datatype = "";
+		string datapath = ZUtil.FileCheck(filename, ref filetype, ref datatype);
+		if(datatype == "Resource") {
+			tex1 = Resources.Load<Texture2D>(datapath);
 			if(tex1 == null) return;
 		} else {
-			WWW www = new WWW (fname);
+			WWW www = new WWW (datapath);
 
 			float elapsedTime = Time.realtimeSinceStartup;
 			// Busy-waits on the main thread for up to 5 s; on timeout or error the plate is
@@ -211,7 +211,7 @@ public class ZPropDB : MonoBehaviour {
 			gameobj.GetComponent<Renderer>().material.mainTexture = tex2d;
 		}
 		// A downloaded source texture has been copied and is freed; a Resource is left alone.
-		if(pathOrResource != "Resource") Destroy(tex1);
+		if(datatype != "Resource") Destroy(tex1);
 	}
 
 

@@ -65,29 +65,29 @@ public class ZSoundDB : MonoBehaviour {
 
 	// name is object name, using find use that when needed.
 	public void AddSound(string namein, string filename) {
-		int pp = GetIdByName(namein);
-		if(pp == -1) {
+		int soundid = GetIdByName(namein);
+		if(soundid == -1) {
 			// A new name takes the next slot; a repeated name reuses its slot but adds another
 			// AudioSource and ZSound to it.
 			gameobject[num] = new GameObject(namein);
-			pp = num++;
+			soundid = num++;
 		}
-		cname[pp] = namein;
-		gameobject[pp].AddComponent<AudioSource>();
-		xsound[pp] = gameobject[pp].AddComponent<ZSound>();
+		cname[soundid] = namein;
+		gameobject[soundid].AddComponent<AudioSource>();
+		xsound[soundid] = gameobject[soundid].AddComponent<ZSound>();
 
-		string resolvedpath = "";
-		string pathOrResource = "";
-		string fname = ZUtil.FileCheck(filename, ref resolvedpath, ref pathOrResource);
-		if(pathOrResource == "Resource") {
-			AudioClip audiocilip = Resources.Load<AudioClip>(fname);
-			if(audiocilip == null) {
+		string filetype = "";
+		string datatype = "";
+		string datapath = ZUtil.FileCheck(filename, ref filetype, ref datatype);
+		if(datatype == "Resource") {
+			AudioClip audioclip = Resources.Load<AudioClip>(datapath);
+			if(audioclip == null) {
 				return;
 			} else {
-				gameobject[pp].GetComponent<AudioSource>().clip = audiocilip;
+				gameobject[soundid].GetComponent<AudioSource>().clip = audioclip;
 			}
 		} else {
-		 	WWW www = new WWW (fname);
+		 	WWW www = new WWW (datapath);
 
 			float elapsedTime = Time.realtimeSinceStartup;
 			// Busy-waits up to 5 s; on timeout or error the sound stays registered with no clip.
@@ -96,7 +96,7 @@ public class ZSoundDB : MonoBehaviour {
 			}
 
 			if( !string.IsNullOrEmpty (www.error) ) { www.Dispose(); return; }
-			gameobject[pp].GetComponent<AudioSource>().clip = www.GetAudioClip();
+			gameobject[soundid].GetComponent<AudioSource>().clip = www.GetAudioClip();
 			www.Dispose();
 		}
 	}
