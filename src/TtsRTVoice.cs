@@ -23,7 +23,7 @@ public class TtsRTVoice : MonoBehaviour
 	List<Crosstales.RTVoice.Model.Voice> ttsvoice;
 	int numvoice;
 	Crosstales.RTVoice.Model.Voice voice;
-	GameObject odt;
+	GameObject speechobject;
 
 	float currrate, currpitch, currvolume;
 	bool ttsIsReady = false;
@@ -49,9 +49,9 @@ public class TtsRTVoice : MonoBehaviour
 		{
 			UnityEngine.Object.DestroyImmediate(Source01.clip, false);
 		}
-		if (odt != null)
+		if (speechobject != null)
 		{
-			Destroy(odt);
+			Destroy(speechobject);
 		}
 	}
 
@@ -207,33 +207,33 @@ public class TtsRTVoice : MonoBehaviour
 				agennm = vcl;
 			}
 		}
-		int lev=0;
-		int curlev=0;
+		int bestscore=0;
+		int best=0;
 		int ln = ttsvoice.Count;
 		// Scores each voice: exact name 100, culture 10, gender, age and a name substring of more
 		// than three characters 1 each. Scanning from the end with a non-strict comparison means
 		// ties go to the lowest index, and if nothing scores, voice 0 is used.
 		for (int i = ln - 1; i >= 0; i--)
 		{
-			int j = 0;
-			if (ttsvoice[i].Culture == langnm) j += 10;
-			if ((gendernm == "Male") & (ttsvoice[i].Gender == Crosstales.RTVoice.Model.Enum.Gender.MALE)) j += 1;
-			if ((gendernm == "Female") & (ttsvoice[i].Gender == Crosstales.RTVoice.Model.Enum.Gender.FEMALE)) j += 1;
+			int score = 0;
+			if (ttsvoice[i].Culture == langnm) score += 10;
+			if ((gendernm == "Male") & (ttsvoice[i].Gender == Crosstales.RTVoice.Model.Enum.Gender.MALE)) score += 1;
+			if ((gendernm == "Female") & (ttsvoice[i].Gender == Crosstales.RTVoice.Model.Enum.Gender.FEMALE)) score += 1;
 		
-			if (ttsvoice[i].Age == agennm) j += 1;
-			if (ttsvoice[i].Name == idnm) j += 100;
+			if (ttsvoice[i].Age == agennm) score += 1;
+			if (ttsvoice[i].Name == idnm) score += 100;
 			if (idnm.Length > 3)
 			{
-				if (ttsvoice[i].Name.IndexOf(idnm) != -1) j += 1;
+				if (ttsvoice[i].Name.IndexOf(idnm) != -1) score += 1;
 			}
-			if (lev <= j)
+			if (bestscore <= score)
 			{
-				lev = j;
-				curlev = i;
+				bestscore = score;
+				best = i;
 			}
 		}
 		// With no voices the voice is left as it was.
-		if (ln > 0) voice = ttsvoice[curlev];
+		if (ln > 0) voice = ttsvoice[best];
 		adjustLipsyncLevel = 1.0f;
 	}
 
@@ -245,14 +245,14 @@ public class TtsRTVoice : MonoBehaviour
 
 		// Each utterance gets its own AudioSource object; Speak_ destroys it when playback ends,
 		// and a new utterance ends the one still playing.
-		if (odt != null)
+		if (speechobject != null)
 		{
 			UnityEngine.Object.DestroyImmediate(Source01.clip, false);
-			Destroy(odt);
+			Destroy(speechobject);
 		}
-		odt = new GameObject();
-		odt.name = "TTSRtvoice";
-		Source01 = odt.AddComponent<AudioSource>();
+		speechobject = new GameObject();
+		speechobject.name = "TTSRtvoice";
+		Source01 = speechobject.AddComponent<AudioSource>();
 
 		// A speed of -1 means use the rate from SetVoice.
 		if (speed==-1)
@@ -305,7 +305,7 @@ public class TtsRTVoice : MonoBehaviour
 		if (!Source01.isPlaying && preisTalking)
 		{
 			UnityEngine.Object.DestroyImmediate(Source01.clip, false);
-			Destroy(odt);
+			Destroy(speechobject);
 			statusSpeak = false;
 		}
 		preisTalking = Source01.isPlaying;

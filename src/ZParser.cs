@@ -10,7 +10,7 @@ public class ZParser:MonoBehaviour
 {
     private const int NUMSPECLINE = 200;
     private const int NUMMAXPARAMETER = 50;
-    private int counter;
+    private int incommentblock;
 
     float tmpfval;
 
@@ -56,7 +56,7 @@ public class ZParser:MonoBehaviour
 
     public void resetParser()
     {
-        counter = 0;
+        incommentblock = 0;
     }
     void Update()
     {
@@ -64,35 +64,35 @@ public class ZParser:MonoBehaviour
 
     public bool CommentLineChecker(string tvml)
     {
-        bool rgr;
+        bool iscomment;
         tvml = tvml.Trim();
 
-        rgr = false;
+        iscomment = false;
         if (tvml.StartsWith("//") == true)
         {
-            rgr = true;
+            iscomment = true;
         }
 
         if (tvml.StartsWith("/*") == true)
         {
-            counter = 1;
-            rgr = true;
+            incommentblock = 1;
+            iscomment = true;
         }
 
-        if (counter == 1)
+        if (incommentblock == 1)
         {
             if (tvml.EndsWith("*/") == true)
             {
-                counter = 0;
-                rgr = true;
+                incommentblock = 0;
+                iscomment = true;
             }
             else
             {
-                rgr = true;
+                iscomment = true;
             }
         }
 
-        return rgr;
+        return iscomment;
     }
 
     public bool IsEventOrCommandName(string Name, int For)
@@ -339,17 +339,17 @@ public class ZParser:MonoBehaviour
                 break;
             }
             indexE = tvml.IndexOf('=');
-            string qs;
-            string qn;
+            string valuetext;
+            string next;
             string pname;
             string pval;
 
             pname = tvml.Substring(0, indexE).Trim();
 
 
-            qs = tvml.Substring(indexE + 1).Trim();
+            valuetext = tvml.Substring(indexE + 1).Trim();
 
-            GetPvalAndNext(qs, out pval, out qn);
+            GetPvalAndNext(valuetext, out pval, out next);
 
             for (n = 0; n < doittmpl[indexP].numparameter; n++)
             {
@@ -369,14 +369,14 @@ public class ZParser:MonoBehaviour
                     {
                         if (m_definedWords.ContainsKey(doit.parameter[n].name) == true)
                         {
-                            string dws;
-                            dws = (string)m_definedWords[doit.parameter[n].name];
+                            string word;
+                            word = (string)m_definedWords[doit.parameter[n].name];
 
-                            string[] blockstr = dws.Split(',');
-                            foreach (string bws in blockstr)
+                            string[] words = word.Split(',');
+                            foreach (string rawword in words)
                             {
-                                dws = bws.Trim();
-                                if (pval == dws)
+                                word = rawword.Trim();
+                                if (pval == word)
                                 {
                                     doit.parameter[n].cval = pval;
                                     break;
@@ -397,12 +397,12 @@ public class ZParser:MonoBehaviour
                     if (doittmpl[indexP].parameter[n].type == E_PARSER_PARAMETER_TYPE.EPPT_NUMBER ||
                         doittmpl[indexP].parameter[n].type == E_PARSER_PARAMETER_TYPE.EPPT_NUMBER_SYSTEM)
                     {
-                        string p00;
-                        p00 = pval;
+                        string number;
+                        number = pval;
                         indexUnit = pval.IndexOf("s");
                         if (indexUnit != -1)
                         {
-                            p00 = pval.Substring(0, indexUnit);
+                            number = pval.Substring(0, indexUnit);
                             doit.parameter[n].type = E_PARSER_PARAMETER_TYPE.EPPT_NUMBER_SECOND;
                         }
                         else
@@ -410,7 +410,7 @@ public class ZParser:MonoBehaviour
                             indexUnit = pval.IndexOf("dB");
                             if (indexUnit != -1)
                             {
-                                p00 = pval.Substring(0, indexUnit);
+                                number = pval.Substring(0, indexUnit);
                                 doit.parameter[n].type = E_PARSER_PARAMETER_TYPE.EPPT_NUMBER_DECIBEL;
                             }
                             else
@@ -418,7 +418,7 @@ public class ZParser:MonoBehaviour
                                 indexUnit = pval.IndexOf("%");
                                 if (indexUnit != -1)
                                 {
-                                    p00 = pval.Substring(0, indexUnit);
+                                    number = pval.Substring(0, indexUnit);
                                     doit.parameter[n].type = E_PARSER_PARAMETER_TYPE.EPPT_NUMBER_PERCENT;
                                 }
                                 else
@@ -426,20 +426,20 @@ public class ZParser:MonoBehaviour
                                     indexUnit = pval.IndexOf("f");
                                     if (indexUnit != -1)
                                     {
-                                        p00 = pval.Substring(0, indexUnit);
+                                        number = pval.Substring(0, indexUnit);
                                         doit.parameter[n].type = E_PARSER_PARAMETER_TYPE.EPPT_NUMBER_FRAME;
                                     }
                                     else
                                     {
-                                        p00 = pval;
+                                        number = pval;
                                         doit.parameter[n].type = E_PARSER_PARAMETER_TYPE.EPPT_NUMBER;
                                     }
                                 }
                             }
                         }
-                        if (string.IsNullOrEmpty(p00) == false && float.TryParse(p00, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpfval) == true)
+                        if (string.IsNullOrEmpty(number) == false && float.TryParse(number, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpfval) == true)
                         {
-                            float.TryParse(p00, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doit.parameter[n].fval);
+                            float.TryParse(number, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doit.parameter[n].fval);
                         }
                     }
 
@@ -461,7 +461,7 @@ public class ZParser:MonoBehaviour
                 }
             }
 
-            tvml = qn;
+            tvml = next;
         }
 
         return doit;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class vizclass : MonoBehaviour
 {
- 	ZTvmlengine teg;
+ 	ZTvmlengine engine;
 	float volume,width,height,btnx,btny;
 	float playeroffx, playeroffy, playerwidth, playerheight;
 
@@ -26,7 +26,7 @@ public class vizclass : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
 	{
-		teg = GetComponent<ZTvmlengine>();
+		engine = GetComponent<ZTvmlengine>();
 		path = System.IO.Directory.GetCurrentDirectory();
 		// APE must be initialized before TextToTvml calls APE.Convert on the first Play.
 		APE.Initialize(path, "");
@@ -39,7 +39,7 @@ public class vizclass : MonoBehaviour
 		// current directory read above.
 		scriptpath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + System.IO.Path.DirectorySeparatorChar;
 		scriptfile = scriptpath + "vizscript.txt";
-		teg.setDataSearchPath(scriptpath);
+		engine.setDataSearchPath(scriptpath);
 		initialize();
 	}
 	void initialize()
@@ -63,7 +63,7 @@ public class vizclass : MonoBehaviour
 			playeroffx = 0.0f;
 			playeroffy = (1.0f - playerheight) / 2.0f;
 		}
-		teg.setPlayerViewPortRect(playeroffx, playeroffy, playerwidth, playerheight);
+		engine.setPlayerViewPortRect(playeroffx, playeroffy, playerwidth, playerheight);
 
 		// Centres the 150-pixel-wide pair of 70-pixel buttons with their 10-pixel gap; this must
 		// match the hit box tested in Update.
@@ -113,7 +113,7 @@ public class vizclass : MonoBehaviour
 		{
 			// Stepping is only allowed while playing, not while paused or stopped.
 			if(flagplaypause==1){
-				teg.stepForwardLine();
+				engine.stepForwardLine();
 			}
 		}
 	}
@@ -126,7 +126,7 @@ public class vizclass : MonoBehaviour
 					// A paused script resumes in place; only a stopped state reloads and
 					// reconverts the file.
 					if(flagpause){
-						teg.play();
+						engine.play();
 						flagpause=false;
 						flagplaypause=1;
 						menuvisible=false;
@@ -136,7 +136,7 @@ public class vizclass : MonoBehaviour
 						do {
 						} while (!scr.isDone);
 						string script=TextToTvml(scr.text);
-						teg.playScript(script);
+						engine.playScript(script);
 						flagpause=false;
 						flagplaypause=1;
 						menuvisible=false;
@@ -145,7 +145,7 @@ public class vizclass : MonoBehaviour
 			}else if(flagplaypause==1){
 				if (GUI.Button(new Rect(btnx, btny, 70, 20), new GUIContent(btnpause, "Pause")))
 				{
-					teg.pause();
+					engine.pause();
 					flagplaypause=0;
 					flagpause=true;
 					menuvisible=true;
@@ -153,7 +153,7 @@ public class vizclass : MonoBehaviour
 			}
 			if (GUI.Button(new Rect(btnx+80, btny, 70, 20), new GUIContent(btnstop, "Stop")))
 			{
-				teg.stop();
+				engine.stop();
 				// Setting flagstop is what makes the next Play reload the script from the start.
 				flagstop=true;
 				flagpause=false;
