@@ -40,19 +40,19 @@ public class SEC : MonoBehaviour
         www.Dispose();
         System.Text.RegularExpressions.MatchCollection articles = System.Text.RegularExpressions.Regex.Matches(httpdata, @"<article .*?>(.*?)</article>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         string[] resText = new string[articles.Count];
-        string[] hrefs = new string[articles.Count];
+        string[] linktexts = new string[articles.Count];
         string[] linkurl = new string[articles.Count];
 
         int count = 0;
         int h = 0;
         foreach (System.Text.RegularExpressions.Match match in articles)
         {
-            string rt = match.Groups[1].Value;
-            string ex = System.Text.RegularExpressions.Regex.Match(rt, @"<h1 .*?>(.*?)</h1>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
-            System.Text.RegularExpressions.Match title = System.Text.RegularExpressions.Regex.Match(ex, @"<a href=""(.*?)"".*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            string articletext = match.Groups[1].Value;
+            string heading = System.Text.RegularExpressions.Regex.Match(articletext, @"<h1 .*?>(.*?)</h1>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
+            System.Text.RegularExpressions.Match title = System.Text.RegularExpressions.Regex.Match(heading, @"<a href=""(.*?)"".*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             linkurl[h] = title.Groups[1].Value;
-            hrefs[h] = title.Groups[2].Value;
-            System.Text.RegularExpressions.Match match2 = System.Text.RegularExpressions.Regex.Match(rt, @"<div class=""entry-content.*?"">(.*?)</div>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            linktexts[h] = title.Groups[2].Value;
+            System.Text.RegularExpressions.Match match2 = System.Text.RegularExpressions.Regex.Match(articletext, @"<div class=""entry-content.*?"">(.*?)</div>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             resText[h] = match2.Groups[1].Value;
 
             h++;
@@ -66,7 +66,7 @@ public class SEC : MonoBehaviour
         h = 0;
         while (h < count)
         {
-            titles[h] = hrefs[h];
+            titles[h] = linktexts[h];
             urls[h] = linkurl[h];
             h++;
         }
@@ -233,11 +233,11 @@ public class SEC : MonoBehaviour
         int h = 0;
         foreach (System.Text.RegularExpressions.Match match2 in articles)
         {
-            string rt = match2.Groups[1].Value;
-            string ex = System.Text.RegularExpressions.Regex.Match(rt, @"<h2 .*?>(.*?)</h2>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
-            System.Text.RegularExpressions.Match title = System.Text.RegularExpressions.Regex.Match(ex, @"<a .*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            string articletext = match2.Groups[1].Value;
+            string heading = System.Text.RegularExpressions.Regex.Match(articletext, @"<h2 .*?>(.*?)</h2>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
+            System.Text.RegularExpressions.Match title = System.Text.RegularExpressions.Regex.Match(heading, @"<a .*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             titles[h] = title.Groups[1].Value;
-            System.Text.RegularExpressions.Match match3 = System.Text.RegularExpressions.Regex.Match(rt, @"<div class=""entry-content.*?"">(.*?)</div>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            System.Text.RegularExpressions.Match match3 = System.Text.RegularExpressions.Regex.Match(articletext, @"<div class=""entry-content.*?"">(.*?)</div>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             resText[h] = match3.Groups[1].Value;
 
             h++;
@@ -352,11 +352,11 @@ public class SEC : MonoBehaviour
         int h = 0;
         foreach (System.Text.RegularExpressions.Match match2 in articles)
         {
-            string rt = match2.Groups[1].Value;
-            string ex = System.Text.RegularExpressions.Regex.Match(rt, @"<h2 .*?>(.*?)</h2>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
-            System.Text.RegularExpressions.Match title = System.Text.RegularExpressions.Regex.Match(ex, @"<a .*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            string articletext = match2.Groups[1].Value;
+            string heading = System.Text.RegularExpressions.Regex.Match(articletext, @"<h2 .*?>(.*?)</h2>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
+            System.Text.RegularExpressions.Match title = System.Text.RegularExpressions.Regex.Match(heading, @"<a .*?>(.*?)</a>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             titles[h] = title.Groups[1].Value;
-            System.Text.RegularExpressions.Match match3 = System.Text.RegularExpressions.Regex.Match(rt, @"<div class=""entry-content.*?"">(.*?)</div>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            System.Text.RegularExpressions.Match match3 = System.Text.RegularExpressions.Regex.Match(articletext, @"<div class=""entry-content.*?"">(.*?)</div>", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             resText[h] = match3.Groups[1].Value;
 
             h++;

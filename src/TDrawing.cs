@@ -853,8 +853,8 @@ public class TDrawing : MonoBehaviour
 				for (int i = 0; i < ChildList.Count; i++)
 				{
 					string ChildName = (string)ChildList[i];
-					TDrawing ChildPim = drawingdb.Search(ChildName);
-					ChildPim.Fade(Transparent, Speed, SkipScript);
+					TDrawing ChildDrawing = drawingdb.Search(ChildName);
+					ChildDrawing.Fade(Transparent, Speed, SkipScript);
 				}
 			}
 		}
@@ -961,10 +961,10 @@ public class TDrawing : MonoBehaviour
 		{
 			val = val.Replace("％", "%");
 		}
-		int Mozi = val.LastIndexOf("%");
-		if (Mozi != -1)
+		int PercentIndex = val.LastIndexOf("%");
+		if (PercentIndex != -1)
 		{
-			val = val.Remove(Mozi);
+			val = val.Remove(PercentIndex);
 		}
 
 		String p_val = "";

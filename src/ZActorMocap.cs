@@ -130,7 +130,7 @@ public class ZActorMocap : MonoBehaviour {
 
 		mocapDb db;
 
-		string a = Application.dataPath + "/Resources/" + filename;
+		string path = Application.dataPath + "/Resources/" + filename;
 		string data;
 
 		string line;
@@ -138,8 +138,8 @@ public class ZActorMocap : MonoBehaviour {
 
 		int f=0;
 
-		if (System.IO.File.Exists (a)) {
-			data = System.IO.File.ReadAllText (a);
+		if (System.IO.File.Exists (path)) {
+			data = System.IO.File.ReadAllText (path);
 		} else {
 			TextAsset source = Resources.Load (filename) as TextAsset;
 			if (source == null)
@@ -195,7 +195,7 @@ public class ZActorMocap : MonoBehaviour {
 	//骨盤が5cmのところから開始する　１９６センチで３９．５
 	public int addData(int id,string filename){
 
-		string a = Application.dataPath + "/Resources/" + filename;
+		string path = Application.dataPath + "/Resources/" + filename;
 
 		string data;
 		string line;
@@ -206,10 +206,10 @@ public class ZActorMocap : MonoBehaviour {
 
 		// Overwritten with 0 before the loop; the real divisor is built from the left leg offsets
 		// in the hierarchy.
-		float p = 39.54f;
+		float leglength = 39.54f;
 
-		if (System.IO.File.Exists (a)) {
-			data = System.IO.File.ReadAllText (a);
+		if (System.IO.File.Exists (path)) {
+			data = System.IO.File.ReadAllText (path);
 		} else {
 			TextAsset source = Resources.Load (filename) as TextAsset;
 			if (source == null)
@@ -226,8 +226,8 @@ public class ZActorMocap : MonoBehaviour {
 
 		int frame = 0;
 
-		int moshion=0;
-		int bunya=0;
+		int numjoints=0;
+		int inframedata=0;
 
 		int regist_footSupporterL=0;
 
@@ -235,7 +235,7 @@ public class ZActorMocap : MonoBehaviour {
 		float my;
 		float mz;
 
-		p = 0;
+		leglength = 0;
 
 		for (int i = 0; i < NumberOfData; i++) {
 
@@ -272,15 +272,15 @@ public class ZActorMocap : MonoBehaviour {
 
 					//補正
 					if (bvhjoint [j].name == "LeftHip") {
-						p -= bvhjoint [j].offy;
+						leglength -= bvhjoint [j].offy;
 					} else if (bvhjoint [j].name == "LeftKnee") {
-						p -= bvhjoint [j].offy;
+						leglength -= bvhjoint [j].offy;
 					} else if (bvhjoint [j].name == "LeftAnkle") {
 						regist_footSupporterL = 1;
-						p -= bvhjoint [j].offy;
+						leglength -= bvhjoint [j].offy;
 					} else if (regist_footSupporterL == 1) {
 						regist_footSupporterL = 0;
-						p -= bvhjoint [j].offy;
+						leglength -= bvhjoint [j].offy;
 					}
 
 
@@ -314,10 +314,10 @@ public class ZActorMocap : MonoBehaviour {
 
 				// The first line after MOTION fixes the joint count, and type moves to 3 so this
 				// mapping runs once.
-				moshion = j;
+				numjoints = j;
 
 				//人型のノード番号に合わせていく DB番号	
-				for (j = 0; j < moshion; j++) {
+				for (j = 0; j < numjoints; j++) {
 					bvhjoint [j].inode = -1;
 					if (bvhjoint [j].name == "Hips") {
 						bvhjoint [j].inode = 0;
@@ -375,10 +375,10 @@ public class ZActorMocap : MonoBehaviour {
 					line.Trim ();
 					((mocapDb)mocapdb [id]).m_FrameTime = float.Parse (line, CultureInfo.InvariantCulture);
 
-					bunya = 1;
+					inframedata = 1;
 					frame = 0;
 
-				} else if (bunya == 1) {
+				} else if (inframedata == 1) {
 
 					token = line.Split (new char[]{' ', '\t'}, System.StringSplitOptions.RemoveEmptyEntries);
 					j = 0;
@@ -387,7 +387,7 @@ public class ZActorMocap : MonoBehaviour {
 					mz=0;
 
 					//モーション・ファイルの数字を取得
-					for (int bvhNode = 0; bvhNode < moshion; bvhNode++) {
+					for (int bvhNode = 0; bvhNode < numjoints; bvhNode++) {
 
 						int mNode = bvhjoint [bvhNode].inode;
 
@@ -400,13 +400,13 @@ public class ZActorMocap : MonoBehaviour {
 								if (bvhjoint [bvhNode].channels [jj] == 0) {
 									// j counts values across the whole frame line, not per joint,
 									// so every channel of every joint must be present in order.
-									mx = float.Parse (token [j], CultureInfo.InvariantCulture)/p;
+									mx = float.Parse (token [j], CultureInfo.InvariantCulture)/leglength;
 									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].mx = mx;
 								} else if (bvhjoint [bvhNode].channels [jj] == 1) {
-									my = float.Parse (token [j], CultureInfo.InvariantCulture)/p;
+									my = float.Parse (token [j], CultureInfo.InvariantCulture)/leglength;
 									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].my = my;
 								} else if (bvhjoint [bvhNode].channels [jj] == 2) {
-									mz = float.Parse (token [j], CultureInfo.InvariantCulture)/p;
+									mz = float.Parse (token [j], CultureInfo.InvariantCulture)/leglength;
 									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].mz = mz;
 								} else if (bvhjoint [bvhNode].channels [jj] == 3) {
 									((mocapDb)mocapdb [id]).m_pData [frame].node [mNode].rx = float.Parse (token [j], CultureInfo.InvariantCulture);

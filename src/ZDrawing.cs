@@ -193,16 +193,16 @@ public class ZDrawing : MonoBehaviour {
                     subtitlestatus = false;
                 }
             } else {
-                bool tmp = false;
+                bool talking = false;
                 for (int i = 0; i < actordb.num; i++) {
                     ZActor actor = actordb.getActorById (i);
-                    tmp |= actor.IsTalk();
+                    talking |= actor.IsTalk();
                 }
                 for (int i = 0; i < narratordb.num; i++) {
                     ZNarrator narrator = narratordb.getNarratorById (i);
-                    tmp |= narrator.IsTalk ();
+                    talking |= narrator.IsTalk ();
                 }
-                if (tmp == false) {
+                if (talking == false) {
                     drawingplane.enabled = false;
                     subtitlestatus = false;
                 }

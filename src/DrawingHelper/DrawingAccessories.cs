@@ -210,7 +210,7 @@ public class DrawingAccessories
 		    // Every outline copy takes the main text's content, size, font, alignment, anchor and
 		    // enabled state, so this must run after the main text is final.
 		    string Text = DrawingText.GetComponent<GUIText>().text;
-		    int FizeSize = DrawingText.GetComponent<GUIText>().fontSize;
+		    int FontSize = DrawingText.GetComponent<GUIText>().fontSize;
 		    // The outline copies sit a tiny step closer in z than the main text's position; x and
 		    // y are zero because the copies are placed by their pixel offsets.
 		    Vector3 LocalPosition = new Vector3(0, 0, DrawingText.transform.position.z - 0.00001f);
@@ -227,7 +227,7 @@ public class DrawingAccessories
 			    // pixel offset.
 			    item.transform.localScale = Vector3.zero;
 			    item.GetComponent<GUIText>().text = Text;
-			    item.GetComponent<GUIText>().fontSize = FizeSize;
+			    item.GetComponent<GUIText>().fontSize = FontSize;
                 if( LocalFont !=null)
                 {
                     item.GetComponent<GUIText>().font = LocalFont;
@@ -465,8 +465,8 @@ public class DrawingAccessories
                             // A width that doesn't parse as an integer draws a 1-pixel outline.
                             if (int.TryParse(ValueData, out Width ) == false)
                                 Width = 1;
-                            float XPositioin = SetText.GetComponent<GUIText>().pixelOffset.x;
-                            float YPositioin = SetText.GetComponent<GUIText>().pixelOffset.y;
+                            float XPosition = SetText.GetComponent<GUIText>().pixelOffset.x;
+                            float YPosition = SetText.GetComponent<GUIText>().pixelOffset.y;
 
                            
                            // Ring i adds four copies shifted by i+1 pixels along each axis, plus
@@ -495,11 +495,11 @@ public class DrawingAccessories
 						            instanceUp.GetComponent<GUIText>().color = tempColor;
 						            instanceDown.GetComponent<GUIText>().color = tempColor;
 
-						            int TempTemp = (i + 1);
-						            instanceLeft.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin + TempTemp, YPositioin);
-						            instanceRight.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin, YPositioin + TempTemp);
-						            instanceUp.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin - TempTemp, YPositioin);
-						            instanceDown.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin, YPositioin - TempTemp);
+						            int RingOffset = (i + 1);
+						            instanceLeft.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition + RingOffset, YPosition);
+						            instanceRight.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition, YPosition + RingOffset);
+						            instanceUp.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition - RingOffset, YPosition);
+						            instanceDown.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition, YPosition - RingOffset);
 
 						            // Outline copies are marked DontSave so they are never saved
 						            // with the scene; the caller owns them through BorderObjects.
@@ -549,15 +549,15 @@ public class DrawingAccessories
 							            instanceDownLeft.GetComponent<GUIText>().color = tempColor;
 							            instanceDownRight.GetComponent<GUIText>().color = tempColor;
 
-							            int TempTemp2 = (j + 1);
-							            instanceLeftUp.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin - TempTemp, YPositioin + TempTemp2);
-							            instanceLeftDown.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin + TempTemp2, YPositioin - TempTemp);
-							            instanceRightUp.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin + TempTemp, YPositioin + TempTemp2);
-							            instanceRightDown.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin + TempTemp2, YPositioin + TempTemp);
-							            instanceUpLeft.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin - TempTemp, YPositioin - TempTemp2);
-							            instanceUpRight.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin - TempTemp2, YPositioin - TempTemp);
-							            instanceDownLeft.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin + TempTemp, YPositioin - TempTemp2);
-							            instanceDownRight.GetComponent<GUIText>().pixelOffset = new Vector2(XPositioin - TempTemp2, YPositioin + TempTemp);
+							            int InnerOffset = (j + 1);
+							            instanceLeftUp.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition - RingOffset, YPosition + InnerOffset);
+							            instanceLeftDown.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition + InnerOffset, YPosition - RingOffset);
+							            instanceRightUp.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition + RingOffset, YPosition + InnerOffset);
+							            instanceRightDown.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition + InnerOffset, YPosition + RingOffset);
+							            instanceUpLeft.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition - RingOffset, YPosition - InnerOffset);
+							            instanceUpRight.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition - InnerOffset, YPosition - RingOffset);
+							            instanceDownLeft.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition + RingOffset, YPosition - InnerOffset);
+							            instanceDownRight.GetComponent<GUIText>().pixelOffset = new Vector2(XPosition - InnerOffset, YPosition + RingOffset);
 							            instanceLeftUp.hideFlags = HideFlags.DontSave;
 							            instanceLeftDown.hideFlags = HideFlags.DontSave;
 							            instanceRightUp.hideFlags = HideFlags.DontSave;
@@ -642,11 +642,11 @@ public class DrawingAccessories
 						instanceUp.GetComponent<GUIText>().material.color = BorderColor;
 						instanceDown.GetComponent<GUIText>().material.color = BorderColor;
 
-						int TempTemp = (i + 1);
-						instanceLeft.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX + TempTemp, BaseY);
-						instanceRight.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX, BaseY + TempTemp);
-						instanceUp.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX - TempTemp, BaseY);
-						instanceDown.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX, BaseY - TempTemp);
+						int RingOffset = (i + 1);
+						instanceLeft.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX + RingOffset, BaseY);
+						instanceRight.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX, BaseY + RingOffset);
+						instanceUp.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX - RingOffset, BaseY);
+						instanceDown.GetComponent<GUIText>().pixelOffset = new Vector2(BaseX, BaseY - RingOffset);
 
                     BorderObjects.Add(instanceLeft);
 						BorderObjects.Add(instanceRight);
@@ -695,15 +695,15 @@ public class DrawingAccessories
 							instanceDownLeft.GetComponent<GUIText>().material.color = BorderColor;
 							instanceDownRight.GetComponent<GUIText>().material.color = BorderColor;
 
-							int TempTemp2 = (j + 1);
-							instanceLeftUp.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - TempTemp, BaseY + TempTemp2);
-							instanceLeftDown.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + TempTemp2, BaseY - TempTemp);
-							instanceRightUp.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + TempTemp, BaseY + TempTemp2);
-							instanceRightDown.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + TempTemp2, BaseY + TempTemp);
-							instanceUpLeft.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - TempTemp, BaseY - TempTemp2);
-							instanceUpRight.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - TempTemp2, BaseY - TempTemp);
-							instanceDownLeft.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + TempTemp, BaseY - TempTemp2);
-							instanceDownRight.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - TempTemp2, BaseY + TempTemp);
+							int InnerOffset = (j + 1);
+							instanceLeftUp.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - RingOffset, BaseY + InnerOffset);
+							instanceLeftDown.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + InnerOffset, BaseY - RingOffset);
+							instanceRightUp.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + RingOffset, BaseY + InnerOffset);
+							instanceRightDown.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + InnerOffset, BaseY + RingOffset);
+							instanceUpLeft.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - RingOffset, BaseY - InnerOffset);
+							instanceUpRight.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - InnerOffset, BaseY - RingOffset);
+							instanceDownLeft.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX + RingOffset, BaseY - InnerOffset);
+							instanceDownRight.GetComponent<GUIText>().pixelOffset = new Vector2( BaseX - InnerOffset, BaseY + RingOffset);
 
 						instanceLeftUp.hideFlags = HideFlags.DontSave;
 							instanceLeftDown.hideFlags = HideFlags.DontSave;
@@ -832,21 +832,21 @@ public class DrawingAccessories
             // Splitting on '>' makes every opening and closing tag its own piece, so "<font
             // size='20'>Hi</font>" gives "<font size='20'", "Hi</font", "" and Count = (3-1)/2 = 1
             // opening tag.
-            var TextSplitOnPerämeters = TextWithString.Split('>');
+            var TextSplitOnParameters = TextWithString.Split('>');
             // Count assumes every opening tag has a closing tag and that the text sits after the
             // last opening tag; the piece at index Count is then taken as the visible text.
-            int Count = (TextSplitOnPerämeters.Length -1) / 2;
+            int Count = (TextSplitOnParameters.Length -1) / 2;
             string Temp_Value=string.Empty;
             for (var j = 0; j < Count; j++)
             {
                 Tag TempTag = new Tag();
-                TextSplitOnPerämeters[j] = TextSplitOnPerämeters[j].Trim();
+                TextSplitOnParameters[j] = TextSplitOnParameters[j].Trim();
                 for (int i=0;i<AttributesOfString.Length;i++)
-                if ((FoundIndex = TextSplitOnPerämeters[j].IndexOf(AttributesOfString[i])) != -1) break;               
+                if ((FoundIndex = TextSplitOnParameters[j].IndexOf(AttributesOfString[i])) != -1) break;               
                 
                 if (FoundIndex != -1)
                 {
-                    string TempData = TextSplitOnPerämeters[j].Substring(FoundIndex).Trim();
+                    string TempData = TextSplitOnParameters[j].Substring(FoundIndex).Trim();
                     string NameForTag = string.Empty;
                     if ((FoundIndex = TempData.IndexOf(' ')) > -1)
                         NameForTag = TempData.Substring(0, FoundIndex).Trim();
@@ -896,7 +896,7 @@ public class DrawingAccessories
 
                     // The visible text is cut at the first '<', which drops the closing tag that
                     // the split on '>' left attached.
-                    string TextValueTemp = TextSplitOnPerämeters[Count].Trim();
+                    string TextValueTemp = TextSplitOnParameters[Count].Trim();
                     if (TextValueTemp.IndexOf('<') == -1)
                         TextResult.Text = TextValueTemp.Trim();
                     else
