@@ -71,8 +71,8 @@ public class TFilePath : MonoBehaviour {
 				if ( !Path.IsPathRooted ( truepath ) )
 				{
 					// Confirm the filepath ( at current folder ? )
-					string isCurrentPath = Path.GetFullPath(truepath);
-					if ( !File.Exists(isCurrentPath) )
+					string fullpath = Path.GetFullPath(truepath);
+					if ( !File.Exists(fullpath) )
 					{
 						// Append base tvmlpath
 						truepath = datasearchpath + "/" + truepath ;
@@ -80,7 +80,7 @@ public class TFilePath : MonoBehaviour {
 					else
 					{
 						// set back current path
-						truepath = isCurrentPath ;
+						truepath = fullpath ;
 					}
 				}
 				path = truepath ;

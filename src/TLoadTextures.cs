@@ -118,16 +118,16 @@ public class TLoadTextures : MonoBehaviour {
 	private IEnumerator
 	LoadMovieTextureFromURL(string url)
 	{
-		WWW m_www = new WWW(url);
-        while (!m_www.isDone)
+		WWW www = new WWW(url);
+        while (!www.isDone)
         {
             yield return 0;
         }
-        yield return m_www;
+        yield return www;
 
-        if (m_www.error == null)
+        if (www.error == null)
         {
-            m_movieTexture = m_www.GetMovieTexture();
+            m_movieTexture = www.GetMovieTexture();
 			if ( m_movieTexture == null )
 			{
 				movietextureloaderror = 1;
@@ -137,7 +137,7 @@ public class TLoadTextures : MonoBehaviour {
         else
         {
 			movietextureloaderror = 1;
-			TError.Log(gameObject,m_www.error);
+			TError.Log(gameObject,www.error);
         }
 	}
 
@@ -217,16 +217,16 @@ public class TLoadTextures : MonoBehaviour {
 	private IEnumerator
 	LoadImageTextureFromURL(string url)
 	{
-		WWW m_www = new WWW(url);
-		while (!m_www.isDone) { yield return new WaitForSeconds ( 0.1f ); }
+		WWW www = new WWW(url);
+		while (!www.isDone) { yield return new WaitForSeconds ( 0.1f ); }
 			
-		yield return m_www;
+		yield return www;
 
-		if ( String.IsNullOrEmpty ( m_www.error ) == true )
+		if ( String.IsNullOrEmpty ( www.error ) == true )
 		{
 				/*  Loaded textures are compressed. (Will be uncompressed
 				 *  if you're on a system that doesn't support the requested format) */
-				Texture2D originalTexture = m_www.texture ;
+				Texture2D originalTexture = www.texture ;
 
 				/* Create new Texture2D and pass in original images width and height
 				 * then set pixels to original image using GetPixels() */
@@ -242,7 +242,7 @@ public class TLoadTextures : MonoBehaviour {
 		}
 		else
 		{
-			TError.Log(gameObject,m_www.error);
+			TError.Log(gameObject,www.error);
 			textureloaderror = 1;
 		}
 	} // LoadImageTextureFromURL
